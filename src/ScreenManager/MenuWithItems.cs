@@ -4,7 +4,6 @@ using LOA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Particle_Engine;
 
 namespace Screen_Manager
 {

@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using ZALRABEX.Components;
+using FITG.Components;
 using ElementalEntrapment.Components;
 
 using LOA;

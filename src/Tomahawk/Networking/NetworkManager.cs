@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Tomahawk.Input;
 
 namespace Tomahawk.Runtime.Networking
 {

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using FITG.Components;
-using MyScreenManager;
 
 
 namespace Screen_Manager
