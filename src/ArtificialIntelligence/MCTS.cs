@@ -80,6 +80,7 @@ namespace ArtificialIntelligence
             }
             else
             {
+                MCTSNode lastNode = nodeWeLeftOffWith;
                 foreach (MCTSNode childNode in GetChildrenNodes(nodeWeLeftOffWith))
                 {
                     bool found = true;
@@ -99,6 +100,11 @@ namespace ArtificialIntelligence
                         nodeWeLeftOffWith = childNode;
                         break;
                     }
+                }
+                if (nodeWeLeftOffWith == lastNode)
+                {
+                    MCTS_Tree.CreateNewTree(boardPosition, label);
+                    nodeWeLeftOffWith = MCTS_Tree.Root;
                 }
             }
 
@@ -167,7 +173,8 @@ namespace ArtificialIntelligence
             {
                 foreach (MCTSNode child in whereToFindNode.children)
                 {
-                    return IsInTree(nodeToFind, child);
+                    if (IsInTree(nodeToFind, child))
+                        return true;
                 }
             }
             return false;

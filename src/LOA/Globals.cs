@@ -69,7 +69,7 @@ namespace LOA
         public static bool SearchSessions = true;
         public static bool sessionCreated = true;
         public static bool remoteGamerLeft = false;
-        public static int startTimer = 1;
+        public static double startTimer = 1;
         public static int startCountDown = 3;
         public const int MaxGamers = 2;
         public const int MaxLocalGamers = 1;

@@ -100,6 +100,7 @@ namespace Screen_Manager
         public static void Update(GameTime gameTime) 
         {
             if (_started == false) return;
+            LOA.Globals.MousePosition = Microsoft.Xna.Framework.Input.Mouse.GetState().Position;
             if (ActiveScreen != null)
             {
                 if (optionsScreenActive == false)

@@ -562,7 +562,7 @@ namespace ArtificialIntelligence
             foreach (Tile t in PossibleMoves)
             {
                 /* check to see if the opponent move I'm comparing against is present in this list */
-                if (t.Me.X == opponentMove.move.endingPosition.X && t.Me.Y == opponentMove.move.endingPosition.Y)
+                if (t.Me.X / LOA.Globals.TileSize == opponentMove.move.endingPosition.X && t.Me.Y / LOA.Globals.TileSize == opponentMove.move.endingPosition.Y)
                 {
                     result = false;
                     break;

@@ -107,6 +107,11 @@ namespace ArtificialIntelligence
                         break;
                     }
                 }
+                if (node == MCTS_Tree.Root)
+                {
+                    MCTS_Tree.CreateNewTree(board, label);
+                    node = MCTS_Tree.Root;
+                }
             }
 
             DateTime start = DateTime.Now;

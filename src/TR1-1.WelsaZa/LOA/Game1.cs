@@ -192,6 +192,10 @@ namespace LOA
 
             Achievements.Initialize(this);
 
+            // Read the save file into the player, the settings and the achievements
+            MasterSave.Load(MasterSave.FilePath);
+            IsSavingOnExit = true;
+
 
             // Use this code to go full screen.
             graphics.IsFullScreen = true;
@@ -515,11 +519,6 @@ namespace LOA
                         nofriendsButton.Clicked = false;
                         Audio.StopMusic();
 
-                        if (Globals.player1.IsCampaigning)
-                        {
-                            Screen_Manager.ScreenManager.JumpToScreenByName("CampaignOutroVideo");
-                        }
-
                         if (Globals.gameType == Globals.GameType.Networked)
                         {
                             // Need to close the NetworkSession
@@ -544,6 +543,10 @@ namespace LOA
                         }
                         RestartGame();
 
+                        if (Globals.player1.IsCampaigning)
+                        {
+                            Screen_Manager.ScreenManager.JumpToScreenByName("CampaignOutroVideo");
+                        }
                     }
                     #endregion
 
@@ -741,6 +744,13 @@ namespace LOA
 
  
         #region Cleaning Up
+
+        protected override void OnExiting(object sender, ExitingEventArgs args)
+        {
+            if (IsSavingOnExit)
+                MasterSave.Save(MasterSave.FilePath);
+            base.OnExiting(sender, args);
+        }
 
         private void RestartGame()
         {

@@ -46,6 +46,7 @@ namespace Screen_Manager
             // Add all of the console based menu items here
             AddMenuItem("Background Music");
             AddMenuItem("Sound Effects");
+            AddMenuItem("Full Screen");
             AddMenuItem("Cheat Mode");
         }
         /// <summary>
@@ -56,6 +57,7 @@ namespace Screen_Manager
             OptionPosition = new List<bool>();
             OptionPosition.Add(LOA.Globals.MusicIsEnabled);
             OptionPosition.Add(LOA.Globals.SoundEffectsEnabled);
+            OptionPosition.Add(LOA.Globals.FullScreenEnabled);
             OptionPosition.Add(LOA.Globals.CheatMode);
             return base.Initialize();
         }
@@ -122,6 +124,10 @@ namespace Screen_Manager
                 {
                     LOA.Globals.SoundEffectsEnabled = !LOA.Globals.SoundEffectsEnabled;
                     LOA.Audio.PlaySoundEffects = OptionPosition[CurrentMenuItem];
+                }
+                else if (MenuItems[CurrentMenuItem].Name == "Full Screen")
+                {
+                    LOA.Globals.FullScreenEnabled = !LOA.Globals.FullScreenEnabled;
                 }
                 else if (MenuItems[CurrentMenuItem].Name == "Cheat Mode")
                 {

@@ -36,5 +36,15 @@ namespace LOA.Networking
         {
             return foundNetSessions;
         }
+
+        // The lobby reports a leaving gamer itself; nothing else does during a game that is not yet won.
+        protected override void OnGamerLeft(GamerLeftEventArgs e)
+        {
+            if (Screen_Manager.ScreenManager.ActiveScreen.Name == "GameScreen" && LOA.Globals.GameBoard.CheckForVictory() == null)
+            {
+                LOA.Globals.NetworkErrorMessage = "Network player left";
+                Screen_Manager.ScreenManager.JumpToScreenByName("BusyNetwork");
+            }
+        }
     }
 }

@@ -206,7 +206,7 @@ namespace Screen_Manager
                 LOA.Globals.GameBoard.LoadContent();
                 playButton.Clicked = false;
 
-                ArtificialIntelligence.AIManager.Initialize();
+                LOA.ArtificialIntelligence.AIManager.Initialize();
             }
             if (backButton.Clicked)
             {

@@ -765,13 +765,15 @@ namespace LOA
         {
             return (AButtonJUSTPressed(index) ||
                     XButtonJUSTPressed(index) ||
-                    StartButtonJUSTPressed(index));
+                    StartButtonJUSTPressed(index) ||
+                    System.Array.Exists(Keyboard.GetState().GetPressedKeys(), k => !oldKeyboardState.IsKeyDown(k)));
         }
 
         public static bool ExitMenu(PlayerIndex playerIndex)
         {
             return (BButtonJUSTPressed(playerIndex) ||
-                    BackButtonJUSTPressed(playerIndex));
+                    BackButtonJUSTPressed(playerIndex) ||
+                    EscapeKeyJUSTPressed());
         }
 
         public static bool MenuUp(PlayerIndex index)
@@ -791,6 +793,7 @@ namespace LOA
         public static bool MenuDown(PlayerIndex index)
         {
             return (DPadDownJUSTPressed(index) ||
+                    DownArrowKeyJUSTPressed() ||
                     RightThumbstickDownJUSTPressed(index));
         }
 
