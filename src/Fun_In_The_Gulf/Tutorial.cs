@@ -450,6 +450,7 @@ namespace LOA
                                             piece1.Me.Y / Globals.TileSize, piece1.Me.X / Globals.TileSize,
                                             GetGameBoardAsCharArray());
                                     oneFlag = true;
+                                    Globals.tutorialState = Globals.TutorialState.Two;
                                     DisplayPossibleMoves(possibleMoves);
                                     break;
                                 }

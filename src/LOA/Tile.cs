@@ -61,10 +61,10 @@ namespace LOA
             if (ShowPossibleMove)
             {
                 spriteBatch.Draw(tileMovePossible, position, null, Color.White, 0f, Vector2.Zero, (Globals.TileSize / 75f), SpriteEffects.None, 0.8f);
-                spriteBatch.Draw(tileSprite, position, color);
+                spriteBatch.Draw(tileSprite, Me, color);
             }
             else
-                spriteBatch.Draw(tileSprite, position, color);  
+                spriteBatch.Draw(tileSprite, Me, color);  
 
             //highlight the title the mouse is currently over
             if(Me.Contains(Mouse.GetState().X - 131, Mouse.GetState().Y - 75) )// adjusts for the frame thickness

@@ -43,7 +43,45 @@ namespace FunInTheGulf.Tests
             started.Wait();
             if (failure != null) throw failure;
             Assert.True(WaitFor(() => Game.IsActive && Globals.player1 != null, 30000), "game did not start");
-            Xdo("search --sync --name FunInTheGulfTest windowfocus --sync");
+            StartToMainMenu();
+        }
+
+        /// <summary>What the player saw on the way from the start to the main menu.</summary>
+        public readonly System.Collections.Generic.List<string> Started = new System.Collections.Generic.List<string>();
+
+        void StartToMainMenu()
+        {
+            See(() => Globals.gameState == Globals.GameState.CompanyIntro && VideoPlaying());
+            Key("space");
+            See(() => Globals.gameState == Globals.GameState.GameIntro && VideoPlaying());
+            Key("space");
+            See(() => Globals.gameState == Globals.GameState.Splash && Screen_Manager.ScreenManager.ActiveScreen.Name == "Splash");
+            Key("space");
+            See(() => Globals.gameState == Globals.GameState.Menu && Screen_Manager.ScreenManager.ActiveScreen.Name == "MainMenu");
+        }
+
+        void See(Func<bool> sight)
+        {
+            bool seen = WaitFor(() => Invoke(sight), 15000);
+            Started.Add((seen ? "" : "not: ") + Invoke(() => Globals.gameState + "/" + (Screen_Manager.ScreenManager.ActiveScreen == null ? "" : Screen_Manager.ScreenManager.ActiveScreen.Name)));
+        }
+
+        bool VideoPlaying()
+        {
+            var field = typeof(Game1).GetField("videoScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            return ((VideoScreen)field.GetValue(Game)).VideoState == Microsoft.Xna.Framework.Media.MediaState.Playing;
+        }
+
+        /// <summary>Back to the main menu, as Game1 does when a game ends.</summary>
+        public void ToMainMenu()
+        {
+            Invoke(() =>
+            {
+                Screen_Manager.ScreenManager.JumpToScreenByName("MainMenu");
+                Globals.gameState = Globals.GameState.Menu;
+                Globals.tutorialState = Globals.TutorialState.Zero;
+                Game1.winner = null;
+            });
         }
 
         /// <summary>Runs the action on the game thread between two updates.</summary>
@@ -75,19 +113,27 @@ namespace FunInTheGulf.Tests
         }
 
         /// <summary>Presses and releases a key (X keysym name, e.g. Return, Escape, space).</summary>
-        public void Key(string key) { Xdo("keydown " + key); Thread.Sleep(150); Xdo("keyup " + key); Thread.Sleep(150); }
+        public void Key(string key)
+        {
+            Focus();
+            Xdo("keydown " + key); Thread.Sleep(150); Xdo("keyup " + key); Thread.Sleep(150);
+        }
+
+        // Without a window manager nothing gives the focus back once the window has lost it.
+        void Focus()
+        {
+            Xdo("search --name FunInTheGulfTest windowfocus --sync");
+            WaitFor(() => Invoke(() => Game.IsActive), 3000);
+            Invoke(() => 0);
+        }
 
         /// <summary>Clicks at a position of the 1280x720 game window.</summary>
         public void Click(int x, int y)
         {
-            MoveMouse(x, y);
-            Xdo("mousedown 1"); Thread.Sleep(150); Xdo("mouseup 1"); Thread.Sleep(150);
-        }
-
-        public void MoveMouse(int x, int y)
-        {
-            Xdo("search --name FunInTheGulfTest mousemove --window %1 " + x + " " + y);
-            Thread.Sleep(100);
+            // One xdotool call: the game warps the pointer back to where it last saw it every frame.
+            Focus();
+            Xdo("search --name FunInTheGulfTest mousemove --window %1 " + x + " " + y + " mousedown 1");
+            Thread.Sleep(150); Xdo("mouseup 1"); Thread.Sleep(150);
         }
 
         static void Xdo(string args)

@@ -343,7 +343,9 @@ namespace LOA
                 {
                     FunState = ControlState.Depressed;
                 }
-                FunClicked = LOA.UserAction.AButtonJUSTPressed();
+                FunClicked = (((oldMouseState.LeftButton == ButtonState.Pressed) &&
+                    (newMouseState.LeftButton == ButtonState.Released))
+                     || LOA.UserAction.AButtonJUSTPressed());
             }
             else if (FunDisabled == false)
             {
