@@ -48,6 +48,7 @@ namespace Screen_Manager // note: put your project namespace here
 
         public override bool Initialize()
         {
+			moveTimer = new TimeSpan();
 			InitializeCharacterTextures();
             return base.Initialize();
         }

@@ -141,7 +141,7 @@ namespace ArtificialIntelligence
         private void MCTSBody(MCTSNode currentNode)
         {
             MCTSNode previousNode = null;
-            while (IsInTree(currentNode, MCTS_Tree.Root))
+            while (IsInTree(currentNode, MCTS_Tree.Root) && !playerToMoveWins(currentNode) && !playerToMoveLoses(currentNode))
             {
                 previousNode = currentNode;
                 currentNode = select(currentNode);

@@ -73,7 +73,7 @@ namespace ArtificialIntelligence
             BestMove = ApplyRules(possibleMoves, label).move;
 
             /* if Best Move is the same as Previous Move, move in a random direction ie: a infinite loop */
-            if (PreviousMove != null && BestMove.startingPosition == PreviousMove.endingPosition)
+            if (PreviousMove != null && BestMove.startingPosition == PreviousMove.endingPosition && possibleMoves.Count > 0)
             {
                 int rndIndex = generator.Next(0, possibleMoves.Count);
                 BestMove = possibleMoves[rndIndex].move;

@@ -17,10 +17,11 @@ namespace LOA.ArtificialIntelligence
         volatile bool moveIsReady;
         volatile bool thinking;
         volatile int search;
-        object engineLock = new object();
+        // One search at a time: the tree searches share MCTS_Tree.Root
+        static object engineLock = new object();
 
-        SimpleRules simpleRules;
-        ExpertPlayer expertPlayer;
+        SimpleRules simpleRules = new SimpleRules();
+        ExpertPlayer expertPlayer = new ExpertPlayer();
         MCTS mcts;
         MCTS_Solver mctsSolver;
 
@@ -29,10 +30,6 @@ namespace LOA.ArtificialIntelligence
         public AIManager(Board board)
         {
             this.board = board;
-            simpleRules = new SimpleRules();
-            expertPlayer = new ExpertPlayer();
-            mcts = new MCTS(board);
-            mctsSolver = new MCTS_Solver(board);
         }
 
         public static void Initialize()
@@ -82,10 +79,14 @@ namespace LOA.ArtificialIntelligence
                         move = expertPlayer.TellMeOhMagicEightBall(label);
                         break;
                     case Globals.AIDifficulty.Hard:
+                        if (mcts == null)
+                            mcts = new MCTS(board);
                         mcts.UpdateAIGameBoard(board);
                         move = mcts.TellMeOhMagicEightBall(label);
                         break;
                     default:
+                        if (mctsSolver == null)
+                            mctsSolver = new MCTS_Solver(board);
                         mctsSolver.UpdateAIGameBoard(board);
                         move = mctsSolver.TellMeOhMagicEightBall(label);
                         break;

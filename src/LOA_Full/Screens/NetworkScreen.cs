@@ -423,12 +423,19 @@ namespace Screen_Manager
                 Globals.myColor = Color.Black;
                 Globals.netColor = Color.White;
                 
+                // the board is laid out as on the client (player1 White): the host takes the Black side, its faction and the first turn
+                Globals.FactionType blackFaction = Globals.player2.Faction;
+                Globals.player2.Faction = Globals.player1.Faction;
+                Globals.player1.Faction = blackFaction;
+                Globals.CurrentPlayer = Globals.player1;
             }
             else
             {
                 Globals.myColor = Color.White;
                 Globals.netColor = Color.Black;
             }
+            Globals.player1.Color = Globals.myColor;
+            Globals.player2.Color = Globals.netColor;
 
             Console.WriteLine("my color" + Globals.myColor.ToString());
         }

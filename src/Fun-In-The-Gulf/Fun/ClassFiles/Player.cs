@@ -70,7 +70,7 @@ namespace LOA
             }
         }
         public void AdjustForCampaignWin() {
-            if (maxCampaignLevel == 9) {
+            if (currentCampaignLevel == 9) {
                 didJustWinCampaign = true;
             }
             if (maxCampaignLevel < 9)
