@@ -174,6 +174,8 @@ namespace Screen_Manager
                     default:
                         break;
                 }
+                LOA.Globals.gameType = LOA.Globals.GameType.SinglePlayerLocal;
+                LOA.Globals.player1.IsAI = false;
                 switch (gameString)
                 {
                     case "You vs. A Friend!":

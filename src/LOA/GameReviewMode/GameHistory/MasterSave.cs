@@ -37,7 +37,7 @@ namespace LOA
         }
 
         public static readonly string FilePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FunInTheGulf", "save.xml");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "FunInTheGulf", "save.xml");
 
         // Writes the campaign of player one, the settings and the achievements.
         public static void Save(string path)
