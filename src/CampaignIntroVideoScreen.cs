@@ -49,6 +49,8 @@ namespace Screen_Manager // note: put your project namespace here
         public override bool Initialize()
         {
 			moveTimer = new TimeSpan();
+			imagePositionYou = new Vector2(128, 500);
+			imagePositionOpponent = new Vector2(950, 500);
 			InitializeCharacterTextures();
             return base.Initialize();
         }

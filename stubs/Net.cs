@@ -388,8 +388,9 @@ namespace Microsoft.Xna.Framework.Net
                 throw new InvalidOperationException("No free system link port on this machine.");
             session.listener = new TcpListener(IPAddress.Loopback, 0);
             session.listener.Start();
+            Socket discoverySocket = session.discovery.Client;
             Run(session.Accept);
-            Run(session.Answer);
+            Run(() => session.Answer(discoverySocket));
             return session;
         }
 
@@ -462,7 +463,7 @@ namespace Microsoft.Xna.Framework.Net
             Thread thread = new Thread(() =>
             {
                 try { loop(); }
-                catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException) { }
+                catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { }
             });
             thread.IsBackground = true;
             thread.Start();
@@ -508,14 +509,16 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
-        // Answers a finder while a gamer can still join.
-        void Answer()
+        // Answers a finder while a gamer can still join. On the socket itself: a disposed UdpClient
+        // throws NullReferenceException from Receive.
+        void Answer(Socket socket)
         {
+            byte[] query = new byte[64];
             while (true)
             {
-                IPEndPoint from = null;
-                byte[] query = discovery.Receive(ref from);
-                if (!query.SequenceEqual(Query) || allGamers.Count >= maxGamers ||
+                EndPoint from = new IPEndPoint(IPAddress.Loopback, 0);
+                int length = socket.ReceiveFrom(query, ref from);
+                if (!query.AsSpan(0, length).SequenceEqual(Query) || allGamers.Count >= maxGamers ||
                     (SessionState == NetworkSessionState.Playing && !AllowJoinInProgress))
                     continue;
                 MemoryStream stream = new MemoryStream();
@@ -528,7 +531,7 @@ namespace Microsoft.Xna.Framework.Net
                     if (properties[i].HasValue)
                         answer.Write(properties[i].Value);
                 }
-                discovery.Send(stream.ToArray(), (int)stream.Length, from);
+                socket.SendTo(stream.ToArray(), from);
             }
         }
 

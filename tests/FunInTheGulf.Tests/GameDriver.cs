@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using LOA;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,6 +21,7 @@ namespace FunInTheGulf.Tests
         readonly Thread thread;
         readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
         readonly ManualResetEventSlim started = new ManualResetEventSlim();
+        long frames;
         Exception failure;
 
         public GameDriver()
@@ -32,7 +34,7 @@ namespace FunInTheGulf.Tests
                 {
                     Game = new Game1();
                     Game.Window.Title = "FunInTheGulfTest";
-                    Game.Components.Add(new Invoker(Game, actions));
+                    Game.Components.Add(new Invoker(Game, actions, () => frames++));
                     started.Set();
                     Game.Run();
                 }
@@ -115,9 +117,23 @@ namespace FunInTheGulf.Tests
         /// <summary>Presses and releases a key (X keysym name, e.g. Return, Escape, space).</summary>
         public void Key(string key)
         {
+            // The game sees a key only if a frame starts while it is down: held for a fixed time, a key
+            // was missed whenever a frame took longer (a loaded machine), so hold it until the game has read it.
             Focus();
-            Xdo("keydown " + key); Thread.Sleep(150); Xdo("keyup " + key); Thread.Sleep(150);
+            Keys seen;
+            if (!keys.TryGetValue(key, out seen) && !Enum.TryParse(key, true, out seen))
+                throw new ArgumentException("no XNA key known for " + key);
+            Xdo("keydown " + key);
+            Assert.True(Read(() => Keyboard.GetState().IsKeyDown(seen)), "the game did not read " + key + " down");
+            Xdo("keyup " + key);
+            Assert.True(Read(() => Keyboard.GetState().IsKeyUp(seen)), "the game did not read " + key + " up");
         }
+
+        static readonly System.Collections.Generic.Dictionary<string, Keys> keys = new System.Collections.Generic.Dictionary<string, Keys>
+        {
+            { "Return", Keys.Enter }, { "space", Keys.Space }, { "Shift_L", Keys.LeftShift }, { "Shift_R", Keys.RightShift },
+            { "Control_L", Keys.LeftControl }, { "BackSpace", Keys.Back }
+        };
 
         // Without a window manager nothing gives the focus back once the window has lost it.
         void Focus()
@@ -130,10 +146,30 @@ namespace FunInTheGulf.Tests
         /// <summary>Clicks at a position of the 1280x720 game window.</summary>
         public void Click(int x, int y)
         {
-            // One xdotool call: the game warps the pointer back to where it last saw it every frame.
+            // Every frame the game puts the pointer back where it last read it (Game1.Update), mostly before
+            // it has read a move made from outside: so the game itself puts the pointer there. Then hold the
+            // button, and release it, until the game has read each (a slow frame would miss both).
             Focus();
-            Xdo("search --name FunInTheGulfTest mousemove --window %1 " + x + " " + y + " mousedown 1");
-            Thread.Sleep(150); Xdo("mouseup 1"); Thread.Sleep(150);
+            Point at = new Point(x, y);
+            Invoke(() => Mouse.SetPosition(x, y));
+            Assert.True(Read(() => Mouse.GetState().Position == at), "the pointer did not stay at " + at);
+            Xdo("mousedown 1");
+            Assert.True(Read(() => Mouse.GetState().LeftButton == ButtonState.Pressed), "the game did not read the press");
+            Xdo("mouseup 1");
+            Assert.True(Read(() => Mouse.GetState().LeftButton == ButtonState.Released), "the game did not read the release");
+        }
+
+        // Seen after one frame's update and still after a later one, not paused: that later update read it.
+        bool Read(Func<bool> input)
+        {
+            long first = -1;
+            Func<long> seen = () => input() && Globals.gameState != Globals.GameState.Paused ? frames : -1;
+            return WaitFor(() =>
+            {
+                long frame = Invoke(seen);
+                first = frame < 0 ? -1 : first < 0 ? frame : first;
+                return first >= 0 && frame > first;
+            }, 5000);
         }
 
         static void Xdo(string args)
@@ -147,9 +183,11 @@ namespace FunInTheGulf.Tests
         class Invoker : GameComponent
         {
             readonly ConcurrentQueue<Action> actions;
-            public Invoker(Game game, ConcurrentQueue<Action> actions) : base(game) { this.actions = actions; }
+            readonly Action frame;
+            public Invoker(Game game, ConcurrentQueue<Action> actions, Action frame) : base(game) { this.actions = actions; this.frame = frame; }
             public override void Update(GameTime gameTime)
             {
+                frame();
                 Action action;
                 while (actions.TryDequeue(out action)) action();
             }

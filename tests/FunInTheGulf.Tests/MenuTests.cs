@@ -1,0 +1,280 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using LOA;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Media;
+using Screen_Manager;
+using Xunit;
+
+namespace FunInTheGulf.Tests
+{
+    [Collection("Game")]
+    public class MenuTests
+    {
+        readonly GameDriver driver;
+        public MenuTests(GameDriver driver) { this.driver = driver; }
+
+        // Trial row: four 200-wide labels 20 apart from x = 210, at y = 200; the full row (five) starts at x = 100.
+        // Under a label: its radio buttons every 45 from y = 275, then its Go button.
+        const int TrialRow = 210, FullRow = 100;
+        static Point Label(int row, int i) { return new Point(row + 220 * i + 100, 235); }
+        static Point Radio(int row, int i, int j) { return new Point(row + 220 * i + 15, 290 + 45 * j); }
+        static Point Go(int row, int i, int radios) { return new Point(row + 220 * i + 100, 340 + 45 * radios); }
+
+        [Fact]
+        public void SplashAdvancesOnAClick()
+        {
+            CloseRotary();
+            driver.Invoke(() => { Globals.gameState = Globals.GameState.Splash; ScreenManager.JumpToScreenByName("Splash"); });
+            driver.Click(900, 500);
+            Assert.True(See(() => Globals.gameState == Globals.GameState.Menu && Active() == "MainMenu"));
+            Assert.False(driver.Invoke(() => RotaryEnabled()), "the same click also pressed Play");
+        }
+
+        [Fact]
+        public void PlayOpensTheRotaryMenuAndEscapeClosesIt()
+        {
+            CloseRotary();
+            driver.Click(900, 500);
+            Assert.True(See(() => RotaryEnabled()));
+            driver.Key("Escape");
+            Assert.True(See(() => !RotaryEnabled() && Field<bool>(MainMenu(), "playEnabled")));
+            driver.Key("Return");
+            Assert.True(See(() => RotaryEnabled()));
+            driver.Key("Escape");
+            Assert.True(See(() => !RotaryEnabled()));
+        }
+
+        [Theory]
+        [InlineData(0, -1, "GameScreen", Globals.GameState.Playing, Globals.GameType.SinglePlayerLocal, Globals.TutorialState.One)]
+        [InlineData(1, -1, "GameScreen", Globals.GameState.Playing, Globals.GameType.SinglePlayerLocal, Globals.TutorialState.Zero)]
+        [InlineData(3, 0, "GameScreen", Globals.GameState.Playing, Globals.GameType.TwoPlayerLocal, Globals.TutorialState.Zero)]
+        [InlineData(3, 1, "NetworkScreen", Globals.GameState.Lobby, Globals.GameType.Networked, Globals.TutorialState.Zero)]
+        public void RotaryItemStartsItsScreen(int item, int radio, string screen, Globals.GameState state, Globals.GameType type, Globals.TutorialState tutorial)
+        {
+            Action restore = driver.Invoke(SaveGlobals);
+            try
+            {
+                OpenRotary();
+                Pick(TrialRow, item, radio, radio < 0 ? 0 : 2);
+                Assert.True(See(() => Active() == screen), "at " + driver.Invoke(Active));
+                Assert.Equal(state, driver.Invoke(() => Globals.gameState));
+                Assert.Equal(type, driver.Invoke(() => Globals.gameType));
+                Assert.Equal(tutorial, driver.Invoke(() => Globals.tutorialState));
+                if (screen == "GameScreen")
+                {
+                    Assert.True(driver.Invoke(() => Globals.GameBoard != null));
+                    Assert.Equal(type == Globals.GameType.SinglePlayerLocal, driver.Invoke(() => Globals.player2.IsAI));
+                    Assert.Equal(tutorial != Globals.TutorialState.Zero, driver.Invoke(() => Globals.GameBoard is Tutorial));
+                }
+                else
+                {
+                    driver.Key("Escape");
+                    Assert.True(See(() => Active() == "MainMenu" && Globals.gameState == Globals.GameState.Menu));
+                }
+            }
+            finally { Back(restore); }
+        }
+
+        [Fact]
+        public void CustomGameGoesBackOrStartsTheGameChosen()
+        {
+            Action restore = driver.Invoke(SaveGlobals);
+            try
+            {
+                OpenRotary();
+                Pick(TrialRow, 2, -1, 0);
+                Assert.True(See(() => Active() == "CustomGameScreen"));
+                driver.Click(1075, 650);
+                Assert.True(See(() => Active() == "MainMenu" && Globals.gameState == Globals.GameState.Menu));
+
+                Pick(TrialRow, 2, -1, 0);
+                Assert.True(See(() => Active() == "CustomGameScreen"));
+                driver.Click(60, 260);
+                driver.Click(260, 215);
+                driver.Click(775, 650);
+                Assert.True(See(() => Active() == "GameScreen" && Globals.gameState == Globals.GameState.Playing));
+                Assert.Equal(Globals.FactionType.Nature, driver.Invoke(() => Globals.player1.Faction));
+                Assert.Equal(Globals.FactionType.Rogue, driver.Invoke(() => Globals.player2.Faction));
+                Assert.Equal(Globals.GridType.SixBySix, driver.Invoke(() => Globals.gridType));
+                Assert.True(driver.Invoke(() => Globals.player2.IsAI && !Globals.player1.IsAI && Globals.GameBoard != null));
+            }
+            finally { Back(restore); }
+        }
+
+        [Fact]
+        public void BuyingTheGameAddsTheCampaignWhichOpensItsLevels()
+        {
+            Screen trial = driver.Invoke(() => ScreenManager.GetScreenByName("MainMenu"));
+            Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Multiplayer" }, driver.Invoke(() => ItemNames(trial)));
+            Action restore = driver.Invoke(SaveGlobals);
+            FieldInfo isTrial = typeof(Game1).GetField("isTrial", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                driver.Invoke(() => Guide.SimulateTrialMode = false);
+                Assert.True(See(() => ScreenManager.GetScreenByName("MainMenu") != trial));
+                Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Campaign", "Multiplayer" },
+                    driver.Invoke(() => ItemNames(ScreenManager.GetScreenByName("MainMenu"))));
+                driver.ToMainMenu();
+                OpenRotary();
+                Pick(FullRow, 3, 2, 4);
+                Assert.True(See(() => Active() == "CampaignLevelSelect"));
+                Assert.True(driver.Invoke(() => Globals.player1.IsCampaigning));
+                Assert.Equal(Globals.FactionType.Oil, driver.Invoke(() => Globals.player1.Faction));
+                Assert.Equal(Globals.FactionType.Conservation, driver.Invoke(() => Globals.player2.Faction));
+                driver.Key("Escape");
+                Assert.True(See(() => Active() == "MainMenu"));
+            }
+            finally
+            {
+                driver.Invoke(() => { ScreenManager.ReplaceScreen(ref trial); isTrial.SetValue(driver.Game, true); Guide.SimulateTrialMode = true; });
+                Back(restore);
+            }
+        }
+
+        [Fact]
+        public void ShootingAnAnimalScoresAndTheBearResetsTheScore()
+        {
+            CloseRotary();
+            Assert.True(See(() => Field<System.Collections.IList>(MainMenu(), "mFireballs").Count > 0
+                && Field<System.Collections.IList>(MainMenu(), "bears").Count > 0));
+            // Hold one animal, then the bear, still where the player will click: above y = 50, where none flies.
+            Fireball animal = driver.Invoke(() => (Fireball)Field<System.Collections.IList>(MainMenu(), "mFireballs")[0]);
+            Fireball bear = driver.Invoke(() => (Fireball)Field<System.Collections.IList>(MainMenu(), "bears")[0]);
+            try
+            {
+                driver.Invoke(() => animal.Fire(new Vector2(300, -20), Vector2.Zero, Vector2.UnitX, 0));
+                int before = driver.Invoke(() => Field<int>(MainMenu(), "count"));
+                driver.Click(330, 20);
+                Assert.True(See(() => Field<int>(MainMenu(), "count") > before));
+
+                driver.Invoke(() => bear.Fire(new Vector2(300, -20), Vector2.Zero, Vector2.UnitX, 3));
+                driver.Click(330, 20);
+                Assert.True(See(() => Field<int>(MainMenu(), "count") == 0));
+            }
+            finally
+            {
+                driver.Invoke(() =>
+                {
+                    animal.Fire(new Vector2(Globals.ScreenWidth + 1, 0), Vector2.Zero, Vector2.UnitX, 0);
+                    bear.Fire(new Vector2(Globals.ScreenWidth + 1, 0), Vector2.Zero, Vector2.UnitX, 3);
+                });
+            }
+        }
+
+        [Fact]
+        public void OptionsToggleMusicSoundFullScreenAndCheatsThenGoBack()
+        {
+            CloseRotary();
+            GraphicsDeviceManager graphics = (GraphicsDeviceManager)driver.Game.Services.GetService(typeof(IGraphicsDeviceManager));
+            Func<bool[]> options = () => new[] { Globals.MusicIsEnabled, Globals.SoundEffectsEnabled, Globals.FullScreenEnabled, Globals.CheatMode };
+            bool[] found = driver.Invoke(options);
+            for (int round = 0; round < 2; round++)
+            {
+                driver.Click(960, 100);
+                Assert.True(See(() => ScreenManager.OptionsEnabled));
+                for (int i = 0; i < 4; i++)
+                    driver.Click(470, 235 + 50 * i);
+                bool[] now = driver.Invoke(options);
+                Assert.Equal(found.Select(b => round == 0 ? !b : b), now);
+                Assert.True(See(() => graphics.IsFullScreen == Globals.FullScreenEnabled));
+                Assert.Equal(now[0], driver.Invoke(() => { Audio.PlayMusic("Sounds/Music/Parody"); return MediaPlayer.State == MediaState.Playing; }));
+                if (round == 0) driver.Click(776, 484);
+                else driver.Key("Escape");
+                Assert.True(See(() => !ScreenManager.OptionsEnabled && Active() == "MainMenu"));
+            }
+            Assert.Equal(new Point(1280, 720), driver.Invoke(() => driver.Game.GraphicsDevice.PresentationParameters.Bounds.Size));
+        }
+
+        [Fact]
+        public void CreditsScrollTheCreditsFileThenReturnToTheMainMenu()
+        {
+            try
+            {
+                // Where the campaign's outro goes once the last level is won
+                driver.Invoke(() => ScreenManager.JumpToScreenByName("Credits"));
+                Screen credits = driver.Invoke(() => ScreenManager.ActiveScreen);
+                int start = driver.Invoke(() => Field<int>(credits, "whereToBeginCredits"));
+                Assert.True(See(() => Field<int>(credits, "whereToBeginCredits") < start - 30));
+                Assert.InRange(driver.Invoke(() => Field<int>(credits, "totalCreditsHeight")), 1, 1000);
+                Assert.True(driver.WaitFor(() => driver.Invoke(() => Active() == "MainMenu"), 15000));
+            }
+            finally { CloseRotary(); }
+        }
+
+        #region Helpers
+        bool See(Func<bool> sight) { return driver.WaitFor(() => driver.Invoke(sight), 5000); }
+
+        static string Active() { return ScreenManager.ActiveScreen.Name; }
+
+        static MainMenu MainMenu() { return (MainMenu)ScreenManager.GetScreenByName("MainMenu"); }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        static bool RotaryEnabled() { return Field<rotary.RotaryMenu>(MainMenu(), "rotaryMenu").Enabled; }
+
+        static string[] ItemNames(Screen menu)
+        {
+            var items = Field<System.Collections.Generic.List<rotary.RotaryMenuItem>>(Field<rotary.RotaryMenu>(menu, "rotaryMenu"), "items");
+            return items.Select(item => item.Name).ToArray();
+        }
+
+        /// <summary>To the main menu, with neither the options nor the rotary menu open.</summary>
+        void CloseRotary()
+        {
+            driver.Invoke(ScreenManager.DisableOptionsScreen);
+            driver.ToMainMenu();
+            if (!driver.Invoke(() => Field<bool>(MainMenu(), "playEnabled")))
+                driver.Key("Escape");
+            Assert.True(See(() => !RotaryEnabled()));
+        }
+
+        void OpenRotary()
+        {
+            CloseRotary();
+            driver.Click(900, 500);
+            Assert.True(See(() => RotaryEnabled()));
+        }
+
+        /// <summary>Clicks the item's label, its radio button (if any) and its Go button.</summary>
+        void Pick(int row, int item, int radio, int radios)
+        {
+            Point p = Label(row, item);
+            driver.Click(p.X, p.Y);
+            if (radio >= 0) { p = Radio(row, item, radio); driver.Click(p.X, p.Y); }
+            p = Go(row, item, radios);
+            driver.Click(p.X, p.Y);
+        }
+
+        /// <summary>Back to the main menu, its rotary menu closed, Globals as they were.</summary>
+        void Back(Action restore)
+        {
+            CloseRotary();
+            driver.Invoke(restore);
+        }
+
+        static readonly FieldInfo[] globalFields = typeof(Globals).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+        static readonly FieldInfo[] playerFields = typeof(Player).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>Saves Globals and both players; returns what puts them back.</summary>
+        static Action SaveGlobals()
+        {
+            object[] globals = globalFields.Select(f => f.GetValue(null)).ToArray();
+            Player[] players = { Globals.player1, Globals.player2 };
+            object[][] fields = players.Select(p => playerFields.Select(f => f.GetValue(p)).ToArray()).ToArray();
+            return () =>
+            {
+                for (int i = 0; i < globalFields.Length; i++) globalFields[i].SetValue(null, globals[i]);
+                for (int p = 0; p < players.Length; p++)
+                    for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
+            };
+        }
+        #endregion
+    }
+}
