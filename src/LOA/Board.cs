@@ -601,7 +601,8 @@ namespace LOA
         protected void StartAIThread()
         {
             AI.Thinking = true;
-            new Thread(AI.Think) { IsBackground = true }.Start();
+            // A search left running by a game no longer played reads the next game's sizes: let it fail quietly
+            new Thread(() => { try { AI.Think(); } catch (Exception) when (Globals.GameBoard != this) { } }) { IsBackground = true }.Start();
         }
 
         public void StopAIThread()
