@@ -145,6 +145,8 @@ namespace ArtificialIntelligence
             {
                 previousNode = currentNode;
                 currentNode = select(currentNode);
+                if (currentNode == null)
+                    return;
             }
             addToTree(currentNode.parent, currentNode);
             int win = playOut(currentNode);
@@ -255,6 +257,8 @@ namespace ArtificialIntelligence
             while (!temp)
             {
                 List<MCTSNode> children = GetChildrenNodes(node);
+                if (children.Count == 0)
+                    break;
                 int randomChild = generator.Next(0, children.Count);
                 node = children[randomChild];
                 Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref temp);

@@ -94,7 +94,7 @@ namespace FunInTheGulf.Tests
             using (var done = new ManualResetEventSlim())
             {
                 actions.Enqueue(() => { try { result = func(); } catch (Exception ex) { error = ex; } done.Set(); });
-                Assert.True(done.Wait(120000), "game thread did not run the action");
+                if (!WaitFor(() => done.IsSet, 120000)) Assert.Fail("game thread did not run the action");
             }
             if (error != null) throw new Exception("on the game thread", error);
             return result;
@@ -107,7 +107,7 @@ namespace FunInTheGulf.Tests
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < milliseconds)
             {
-                if (failure != null) throw failure;
+                if (failure != null) throw new Exception("the game stopped", failure);
                 if (condition()) return true;
                 Thread.Sleep(20);
             }

@@ -151,6 +151,8 @@ namespace ArtificialIntelligence
             }
 
             MCTSNode selectedNode = select(node);
+            if (selectedNode == null)
+                return 0;
             node.visitCount += 1;
             double v = Int32.MinValue;
 
@@ -305,6 +307,8 @@ namespace ArtificialIntelligence
             {
 
                 var children = GetChildrenNodes(node);
+                if (children.Count == 0)
+                    break;
 
                 //get a random child
                 var randomChild = generator.Next(0, children.Count);
