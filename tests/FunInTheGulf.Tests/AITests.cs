@@ -351,24 +351,12 @@ namespace FunInTheGulf.Tests
 
         static char Other(char side) { return side == 'B' ? 'W' : 'B'; }
 
-        static readonly FieldInfo[] globalFields = typeof(Globals).GetFields(BindingFlags.Public | BindingFlags.Static)
-            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
-        static readonly FieldInfo[] playerFields = typeof(Player).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-
         /// <summary>Saves Globals, both players and the guide's answer; returns what puts them back.</summary>
         static Action SaveGlobals()
         {
-            object[] globals = globalFields.Select(f => f.GetValue(null)).ToArray();
-            Player[] players = { Globals.player1, Globals.player2 };
-            object[][] fields = players.Select(p => playerFields.Select(f => f.GetValue(p)).ToArray()).ToArray();
+            Action restore = GameDriver.SaveGlobals();
             Func<string, string, IList<string>, int?> answer = Guide.AnswerMessageBox;
-            return () =>
-            {
-                for (int i = 0; i < globalFields.Length; i++) globalFields[i].SetValue(null, globals[i]);
-                for (int p = 0; p < players.Length; p++)
-                    for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
-                Guide.AnswerMessageBox = answer;
-            };
+            return () => { restore(); Guide.AnswerMessageBox = answer; };
         }
 
         #endregion

@@ -417,7 +417,7 @@ namespace FunInTheGulf.Tests
         /// </summary>
         void Play(Action game)
         {
-            Action restore = driver.Invoke(SaveGlobals);
+            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             Func<string, string, IList<string>, int?> answer = driver.Invoke(() => Guide.AnswerMessageBox);
             driver.Invoke(() => Guide.AnswerMessageBox = (title, text, buttons) => 0);
             try { game(); }
@@ -522,7 +522,7 @@ namespace FunInTheGulf.Tests
         /// <summary>Runs the check on the game thread on a new 8x8 board, set up as for a game against the computer.</summary>
         void OnNewBoard(Action<Board> check)
         {
-            Action restore = driver.Invoke(SaveGlobals);
+            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             try
             {
                 driver.Invoke(() =>
@@ -568,23 +568,6 @@ namespace FunInTheGulf.Tests
             throw new MissingFieldException(o.GetType().Name, name);
         }
 
-        static readonly FieldInfo[] globalFields = typeof(Globals).GetFields(BindingFlags.Public | BindingFlags.Static)
-            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
-        static readonly FieldInfo[] playerFields = typeof(Player).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-
-        /// <summary>Saves Globals and both players; returns what puts them back.</summary>
-        static Action SaveGlobals()
-        {
-            object[] globals = globalFields.Select(f => f.GetValue(null)).ToArray();
-            Player[] players = { Globals.player1, Globals.player2 };
-            object[][] fields = players.Select(p => playerFields.Select(f => f.GetValue(p)).ToArray()).ToArray();
-            return () =>
-            {
-                for (int i = 0; i < globalFields.Length; i++) globalFields[i].SetValue(null, globals[i]);
-                for (int p = 0; p < players.Length; p++)
-                    for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
-            };
-        }
 
         #endregion
     }

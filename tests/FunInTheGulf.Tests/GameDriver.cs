@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using LOA;
 using Microsoft.Xna.Framework;
@@ -176,6 +178,24 @@ namespace FunInTheGulf.Tests
         {
             using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
                 p.WaitForExit();
+        }
+
+        static readonly FieldInfo[] globalFields = typeof(Globals).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
+        static readonly FieldInfo[] playerFields = typeof(Player).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>Saves Globals and both players; returns what puts them back.</summary>
+        public static Action SaveGlobals()
+        {
+            object[] globals = globalFields.Select(f => f.GetValue(null)).ToArray();
+            Player[] players = { Globals.player1, Globals.player2 };
+            object[][] fields = players.Select(p => playerFields.Select(f => f.GetValue(p)).ToArray()).ToArray();
+            return () =>
+            {
+                for (int i = 0; i < globalFields.Length; i++) globalFields[i].SetValue(null, globals[i]);
+                for (int p = 0; p < players.Length; p++)
+                    for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
+            };
         }
 
         public void Dispose() { }

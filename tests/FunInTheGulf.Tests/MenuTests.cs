@@ -54,7 +54,7 @@ namespace FunInTheGulf.Tests
         [InlineData(3, 1, "NetworkScreen", Globals.GameState.Lobby, Globals.GameType.Networked, Globals.TutorialState.Zero)]
         public void RotaryItemStartsItsScreen(int item, int radio, string screen, Globals.GameState state, Globals.GameType type, Globals.TutorialState tutorial)
         {
-            Action restore = driver.Invoke(SaveGlobals);
+            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             try
             {
                 OpenRotary();
@@ -81,7 +81,7 @@ namespace FunInTheGulf.Tests
         [Fact]
         public void CustomGameGoesBackOrStartsTheGameChosen()
         {
-            Action restore = driver.Invoke(SaveGlobals);
+            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             try
             {
                 OpenRotary();
@@ -109,7 +109,7 @@ namespace FunInTheGulf.Tests
         {
             Screen trial = driver.Invoke(() => ScreenManager.GetScreenByName("MainMenu"));
             Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Multiplayer" }, driver.Invoke(() => ItemNames(trial)));
-            Action restore = driver.Invoke(SaveGlobals);
+            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             FieldInfo isTrial = typeof(Game1).GetField("isTrial", BindingFlags.NonPublic | BindingFlags.Instance);
             try
             {
@@ -258,23 +258,6 @@ namespace FunInTheGulf.Tests
             driver.Invoke(restore);
         }
 
-        static readonly FieldInfo[] globalFields = typeof(Globals).GetFields(BindingFlags.Public | BindingFlags.Static)
-            .Where(f => !f.IsLiteral && !f.IsInitOnly).ToArray();
-        static readonly FieldInfo[] playerFields = typeof(Player).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-
-        /// <summary>Saves Globals and both players; returns what puts them back.</summary>
-        static Action SaveGlobals()
-        {
-            object[] globals = globalFields.Select(f => f.GetValue(null)).ToArray();
-            Player[] players = { Globals.player1, Globals.player2 };
-            object[][] fields = players.Select(p => playerFields.Select(f => f.GetValue(p)).ToArray()).ToArray();
-            return () =>
-            {
-                for (int i = 0; i < globalFields.Length; i++) globalFields[i].SetValue(null, globals[i]);
-                for (int p = 0; p < players.Length; p++)
-                    for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
-            };
-        }
         #endregion
     }
 }
