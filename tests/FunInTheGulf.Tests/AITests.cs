@@ -14,16 +14,13 @@ namespace FunInTheGulf.Tests
     /// <summary>
     /// The computer player: each engine answers through the board as a game runs it (Game1 updates the
     /// board, the board starts the AI thread and plays its move, Game1 passes the turn), checked with the
-    /// board's own rules. Positions are drawn with Black on the left and right edges at the start (the
-    /// game may deal them turned a quarter, then the moves are turned with them); moves are "rcrc", row
-    /// and column from and to.
+    /// board's own rules. Moves are written "rcrc": row and column from, row and column to.
     /// </summary>
     [Collection("Game")]
     public class AITests : IDisposable
     {
         readonly GameDriver driver;
         readonly Action restore;
-        bool turned;
 
         public AITests(GameDriver driver)
         {
@@ -42,8 +39,8 @@ namespace FunInTheGulf.Tests
 
         #region Jobs
 
-        // Hard and Impossible think 7 s and 5 s a move, so a whole game of theirs takes 15-30 s even on 4x4:
-        // their opening and mid-game answers are checked below.
+        // Hard and Impossible think 7 s and 5 s a move: a whole game of theirs on 4x4 took 28 s and 16 s,
+        // so their opening and mid-game answers are checked below instead.
         [Theory]
         [InlineData(Globals.AIDifficulty.Easy)]
         [InlineData(Globals.AIDifficulty.Medium)]
@@ -70,19 +67,26 @@ namespace FunInTheGulf.Tests
         [Theory]
         [InlineData(Globals.AIDifficulty.Hard)]
         [InlineData(Globals.AIDifficulty.Impossible)]
-        public void ComputerAnswersTheOpeningAndAMidGamePositionWithALegalMove(Globals.AIDifficulty difficulty)
+        public void ComputerAnswersTheOpeningThePlayersReplyAndAMidGamePositionWithLegalMoves(Globals.AIDifficulty difficulty)
         {
             Board board = NewBoard(difficulty, Globals.GridType.EightByEight, true, false);
             Go(board, 'B');
-            char[,] before = Cells(board);
-            AssertLegal(board, before, Answer(board, before, 15000), 'B');
+            AssertAnswer(board, Cells(board), 'B');
+            // The search goes on in the tree of its last move.
+            Assert.True(driver.WaitFor(() => driver.Invoke(() => Globals.CurrentPlayer.Color == Color.White && !board.IsAiThinking())));
+            Random random = new Random(6);
+            driver.Invoke(() => board.MovePieceCheckCapture(RandomMove(board, 'W', random)));
+            AssertAnswer(board, Cells(board), 'B');
 
             board = NewBoard(difficulty, Globals.GridType.EightByEight, true, false);
-            driver.Invoke(() => PlayAtRandom(board, 16, new Random(6)));
+            driver.Invoke(() =>
+            {
+                for (int i = 0; i < 16; i++)
+                    board.MovePieceCheckCapture(RandomMove(board, i % 2 == 0 ? 'B' : 'W', random));
+                board.PlayerMadeMove = false;
+            });
             Go(board, 'B');
-            before = Cells(board);
-            Console.Error.WriteLine("POS " + string.Join("/", Enumerable.Range(0, 8).Select(r => new string(Enumerable.Range(0, 8).Select(c => before[r, c] == ' ' ? '.' : before[r, c]).ToArray()))));
-            AssertLegal(board, before, Answer(board, before, 15000), 'B');
+            AssertAnswer(board, Cells(board), 'B');
         }
 
         [Fact]
@@ -91,8 +95,7 @@ namespace FunInTheGulf.Tests
             // You play White against Medium (hints are offered against Easy and Medium), which opens.
             Board board = NewBoard(Globals.AIDifficulty.Medium, Globals.GridType.EightByEight, true, false);
             Go(board, 'B');
-            char[,] before = Cells(board);
-            before = Answer(board, before, 15000);
+            char[,] before = AssertAnswer(board, Cells(board), 'B');
             Assert.True(driver.WaitFor(() => driver.Invoke(() => Globals.CurrentPlayer.Color == Color.White && !board.IsAiThinking())));
 
             driver.Click(1075, 511);
@@ -147,50 +150,47 @@ namespace FunInTheGulf.Tests
         public void EasyBlocksTheOnlyMoveWithWhichThePlayerWouldWin()
         {
             Board board = NewBoard(Globals.AIDifficulty.Easy, Globals.GridType.FourByFour, true, false,
-                "2000", "3120");
-            // B W W .
-            // B . . B
-            // W . . B
-            // . . W .
+                "BWW.",
+                "B..B",
+                "W..B",
+                "..W.");
             char[,] before = Cells(board);
             Assert.Single(driver.Invoke(() => WinningMoves(board, before, 'W')));
             Go(board, 'B');
 
-            char[,] after = Answer(board, before, 15000);
-            AssertLegal(board, before, after, 'B');
+            char[,] after = AssertAnswer(board, before, 'B');
             Assert.Empty(driver.Invoke(() => WinningMoves(board, after, 'W')));
         }
 
         // The tree of the search before the undo holds no child for the position after it; and there
-        // random play-outs reach a side that cannot move, which the search must get through.
+        // random play-outs reach a side that cannot move, which the search must get through. Impossible
+        // (MCTS_Solver) would otherwise search again from the root before the undo and play its move there:
+        // B (0,2) takes (1,1), which is not on its lines any more.
         [Theory]
-        [InlineData(Globals.AIDifficulty.Hard)]
-        [InlineData(Globals.AIDifficulty.Impossible)]
-        public void TreeSearchAnswersLegallyAfterAnUndoNearTheEnd(Globals.AIDifficulty difficulty)
+        [InlineData(Globals.AIDifficulty.Hard, "W.B./B..B/W.W./.BW.", "3223", "3202")]
+        // W . B .      W . W .
+        // B . . B      B . . B
+        // W . W .  ->  W . W .
+        // . B W .      . B . .
+        [InlineData(Globals.AIDifficulty.Impossible, ".WB./...W/..B./B.BW", "0110", "0111")]
+        // . W B .      . . B .
+        // . . . W      . W . W
+        // . . B .  ->  . . B .
+        // B . B W      B . B W
+        public void TreeSearchAnswersLegallyAfterAnUndoNearTheEnd(Globals.AIDifficulty difficulty, string position, string first, string second)
         {
-            Board board = NewBoard(difficulty, Globals.GridType.FourByFour, true, false,
-                "2321", "0222", "2011", "0100", "1102", "3120", "2131");
-            // W . B .
-            // B . . B
-            // W . W .
-            // . B W .
+            Board board = NewBoard(difficulty, Globals.GridType.FourByFour, true, false, position.Split('/'));
             Go(board, 'W');
             char[,] start = Cells(board);
 
-            driver.Invoke(() => board.MovePieceCheckCapture(Move(board, "3223")));
-            char[,] before = Cells(board);
-            AssertLegal(board, before, Answer(board, before, 15000), 'B');
+            driver.Invoke(() => board.MovePieceCheckCapture(Move(board, first)));
+            AssertAnswer(board, Cells(board), 'B');
             Assert.True(driver.WaitFor(() => driver.Invoke(() => Globals.CurrentPlayer.Color == Color.White && !board.IsAiThinking())));
 
             driver.Invoke(() => board.Undo());
             Assert.Equal(start, Cells(board));
-            driver.Invoke(() => board.MovePieceCheckCapture(Move(board, "3202")));
-            // W . W .
-            // B . . B
-            // W . W .
-            // . B . .
-            before = Cells(board);
-            AssertLegal(board, before, Answer(board, before, 15000), 'B');
+            driver.Invoke(() => board.MovePieceCheckCapture(Move(board, second)));
+            AssertAnswer(board, Cells(board), 'B');
         }
 
         // Leaving the game screen stops the board's AI: the move of the search it was running is dropped.
@@ -202,7 +202,7 @@ namespace FunInTheGulf.Tests
             Assert.True(driver.WaitFor(() => driver.Invoke(() => board.IsAiThinking())));
             driver.ToMainMenu();
 
-            AIManager ai = (AIManager)typeof(Board).GetField("AI", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+            AIManager ai = Field<AIManager>(board, "AI");
             // Easy's search ends 2 s after it starts.
             Assert.False(driver.WaitFor(() => driver.Invoke(() => ai.MoveIsReady || ai.Thinking), 3500));
         }
@@ -211,13 +211,8 @@ namespace FunInTheGulf.Tests
 
         #region Helpers
 
-        /// <summary>A new board set up as the custom game does (Black first), then the moves played on it.</summary>
-        Board NewBoard(Globals.AIDifficulty difficulty, Globals.GridType size, bool blackIsAI, bool whiteIsAI, params string[] moves)
-        {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            try { return NewBoard0(difficulty, size, blackIsAI, whiteIsAI, moves); } finally { Console.Error.WriteLine("NEWBOARD " + sw.ElapsedMilliseconds); }
-        }
-        Board NewBoard0(Globals.AIDifficulty difficulty, Globals.GridType size, bool blackIsAI, bool whiteIsAI, params string[] moves)
+        /// <summary>A new board set up as the custom game does (Black first); its pieces put where the rows have them, if given.</summary>
+        Board NewBoard(Globals.AIDifficulty difficulty, Globals.GridType size, bool blackIsAI, bool whiteIsAI, params string[] rows)
         {
             driver.ToMainMenu();
             return driver.Invoke(() =>
@@ -237,10 +232,8 @@ namespace FunInTheGulf.Tests
                 Board board = new Board(driver.Game);
                 board.Initialize();
                 board.LoadContent();
-                turned = board.GetGameBoardAsCharArray()[1, 0] == 'W';
-                foreach (string move in moves)
-                    board.MovePieceCheckCapture(Move(board, move));
-                board.PlayerMadeMove = false;
+                if (rows.Length > 0)
+                    Arrange(board, rows);
                 return board;
             });
         }
@@ -258,38 +251,58 @@ namespace FunInTheGulf.Tests
             });
         }
 
-        /// <summary>A legal move in the picture's terms, turned as the board was dealt.</summary>
-        Move Move(Board board, string move)
+        /// <summary>Leaves pieces only where the rows have them.</summary>
+        static void Arrange(Board board, string[] rows)
+        {
+            Tile[,] tiles = Field<Tile[,]>(board, "GameBoard");
+            List<Piece> pieces = Field<List<Piece>>(board, "GamePieces");
+            Queue<Piece> black = new Queue<Piece>(pieces.Where(p => p.Color == Color.Black));
+            Queue<Piece> white = new Queue<Piece>(pieces.Where(p => p.Color == Color.White));
+            pieces.Clear();
+            for (int row = 0; row < rows.Length; row++)
+                for (int col = 0; col < rows.Length; col++)
+                    if (rows[row][col] != '.')
+                    {
+                        Piece piece = (rows[row][col] == 'B' ? black : white).Dequeue();
+                        piece.HoldingTile = tiles[col, row];
+                        pieces.Add(piece);
+                    }
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)typeof(Board).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        /// <summary>A legal move, checked with the board's rules.</summary>
+        static Move Move(Board board, string move)
         {
             int[] d = move.Select(c => c - '0').ToArray();
-            if (turned)
-                d = new[] { d[1], d[0], d[3], d[2] };
             char[,] cells = board.GetGameBoardAsCharArray();
             Assert.Contains(board.GetPossibleMoves(d[0], d[1], cells), t => Square(t) == new Point(d[3], d[2]));
             return new Move(new Point(d[1], d[0]), new Point(d[3], d[2]));
         }
 
-        static void PlayAtRandom(Board board, int plies, Random random)
+        /// <summary>A legal move of the side, at random, that does not end the game.</summary>
+        static Move RandomMove(Board board, char side, Random random)
         {
-            char side = 'B';
-            for (int i = 0; i < plies; i++, side = Other(side))
-            {
-                char[,] cells = board.GetGameBoardAsCharArray();
-                List<KeyValuePair<Point, Tile>> moves = LegalMoves(board, cells, side)
-                    .Where(m => board.CheckForVictory(After(cells, m.Key, Square(m.Value))) == null).ToList();
-                KeyValuePair<Point, Tile> move = moves[random.Next(moves.Count)];
-                board.MovePieceCheckCapture(new Move(move.Key, Square(move.Value)));
-            }
-            board.PlayerMadeMove = false;
+            char[,] cells = board.GetGameBoardAsCharArray();
+            List<KeyValuePair<Point, Tile>> moves = LegalMoves(board, cells, side)
+                .Where(m => board.CheckForVictory(After(cells, m.Key, Square(m.Value))) == null).ToList();
+            KeyValuePair<Point, Tile> move = moves[random.Next(moves.Count)];
+            return new Move(move.Key, Square(move.Value));
+        }
+
+        /// <summary>The computer's move from before, legal; returns the position after it.</summary>
+        char[,] AssertAnswer(Board board, char[,] before, char mover)
+        {
+            char[,] after = Answer(board, before, 15000);
+            AssertLegal(board, before, after, mover);
+            return after;
         }
 
         /// <summary>Waits for the position to change from before, and returns it.</summary>
         char[,] Answer(Board board, char[,] before, int milliseconds)
-        {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            try { return Answer0(board, before, milliseconds); } finally { Console.Error.WriteLine("ANSWER " + sw.ElapsedMilliseconds); }
-        }
-        char[,] Answer0(Board board, char[,] before, int milliseconds)
         {
             char[,] after = before;
             Assert.True(driver.WaitFor(() => !(after = Cells(board)).Cast<char>().SequenceEqual(before.Cast<char>()), milliseconds), "no move");
