@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -63,12 +62,12 @@ namespace LOA
 
         public int WhiteCount
         {
-            get { return GamePieces.Count(piece => piece.Color == Color.White); }
+            get { return CountPieces(Color.White); }
         }
 
         public int BlackCount
         {
-            get { return GamePieces.Count(piece => piece.Color == Color.Black); }
+            get { return CountPieces(Color.Black); }
         }
 
         public int TotalTurnCount
@@ -181,8 +180,10 @@ namespace LOA
                 TalkPlayerTimer -= gameTime.ElapsedGameTime.TotalSeconds;
                 if (TalkPlayerTimer <= 0 && !playerTalked)
                 {
-                    List<Piece> talkers = GamePieces.FindAll(piece =>
-                        (piece.Color == Globals.CurrentPlayer.Color) == alternateTalkPlayerMessage);
+                    List<Piece> talkers = new List<Piece>();
+                    foreach (Piece piece in GamePieces)
+                        if ((piece.Color == Globals.CurrentPlayer.Color) == alternateTalkPlayerMessage)
+                            talkers.Add(piece);
                     Piece talker = talkers[random.Next(talkers.Count)];
                     talker.bubble = new SpeechBubble(game, talker.HoldingTile.Position);
                     alternateTalkPlayerMessage = !alternateTalkPlayerMessage;
@@ -325,11 +326,14 @@ namespace LOA
                 oldMouseState.LeftButton == ButtonState.Released ||
                 UserAction.DidMovePiece(Globals.player1.Index))
             {
-                Tile target = possibleMoves.Find(tile => tile.Me.Contains(Globals.MousePosition));
-                if (target != null)
+                foreach (Tile target in possibleMoves)
                 {
-                    Capture(piece, target);
-                    MovePieceNoChecks(piece, target);
+                    if (target.Me.Contains(Globals.MousePosition))
+                    {
+                        Capture(piece, target);
+                        MovePieceNoChecks(piece, target);
+                        break;
+                    }
                 }
 
                 piece.IsSelected = false;
@@ -383,36 +387,8 @@ namespace LOA
         public List<Tile> GetPossibleMoves(int row, int col, char[,] piecePlacement)
         {
             List<Tile> moves = new List<Tile>();
-            LookupTable lines = new LookupTable(piecePlacement);
-            int size = Globals.GridSize;
-            char me = piecePlacement[row, col];
-
-            int[,] directions = { { 0, 1 }, { 1, 0 }, { 1, 1 }, { 1, -1 } };
-            int[] counts = { lines.Horizontal[row], lines.Vertical[col],
-                lines.LeftRightDiagonal[row >= col ? row - col : col - row + size - 1],
-                lines.RightLeftDiagonal[row + col < size ? size - 1 - row - col : row + col] };
-
-            for (int d = 0; d < 4; d++)
-            {
-                for (int sign = -1; sign <= 1; sign += 2)
-                {
-                    int dRow = directions[d, 0] * sign, dCol = directions[d, 1] * sign;
-                    int endRow = row + dRow * counts[d], endCol = col + dCol * counts[d];
-                    if (endRow < 0 || endRow >= size || endCol < 0 || endCol >= size ||
-                        piecePlacement[endRow, endCol] == me)
-                        continue;
-
-                    bool blocked = false;
-                    for (int step = 1; step < counts[d]; step++)
-                    {
-                        char between = piecePlacement[row + dRow * step, col + dCol * step];
-                        if (between != ' ' && between != me)
-                            blocked = true;
-                    }
-                    if (!blocked)
-                        moves.Add(GameBoard[endCol, endRow]);
-                }
-            }
+            foreach (Tile square in MoveGeneration.GetPossibleMoves(row, col, piecePlacement, new LookupTable(piecePlacement)))
+                moves.Add(GameBoard[(int)square.Position.X / Globals.TileSize, (int)square.Position.Y / Globals.TileSize]);
             return moves;
         }
 
@@ -487,7 +463,7 @@ namespace LOA
 
         private void Capture(Piece mover, Tile tile)
         {
-            Piece captured = GamePieces.Find(piece => piece.HoldingTile == tile);
+            Piece captured = PieceOn(tile);
             if (captured == null)
                 return;
 
@@ -533,7 +509,9 @@ namespace LOA
         /* Cheat: every piece jumps to a random square. */
         public void Shuffle()
         {
-            List<Tile> free = GameBoard.Cast<Tile>().ToList();
+            List<Tile> free = new List<Tile>();
+            foreach (Tile tile in GameBoard)
+                free.Add(tile);
             foreach (Piece piece in GamePieces)
             {
                 Tile tile = free[random.Next(free.Count)];
@@ -570,7 +548,24 @@ namespace LOA
 
         private Piece PieceAt(Point square)
         {
-            return GamePieces.Find(piece => piece.HoldingTile == TileAt(square));
+            return PieceOn(TileAt(square));
+        }
+
+        private Piece PieceOn(Tile tile)
+        {
+            foreach (Piece piece in GamePieces)
+                if (piece.HoldingTile == tile)
+                    return piece;
+            return null;
+        }
+
+        private int CountPieces(Color color)
+        {
+            int count = 0;
+            foreach (Piece piece in GamePieces)
+                if (piece.Color == color)
+                    count++;
+            return count;
         }
 
         protected void DisplayPossibleMoves(List<Tile> moves)
@@ -601,8 +596,14 @@ namespace LOA
         protected void StartAIThread()
         {
             AI.Thinking = true;
-            // A search left running by a game no longer played reads the next game's sizes: let it fail quietly
-            new Thread(() => { try { AI.Think(); } catch (Exception) when (Globals.GameBoard != this) { } }) { IsBackground = true }.Start();
+            new Thread(Think) { IsBackground = true }.Start();
+        }
+
+        // A search left running by a game no longer played reads the next game's sizes: let it fail quietly
+        private void Think()
+        {
+            try { AI.Think(); }
+            catch (Exception) when (Globals.GameBoard != this) { }
         }
 
         public void StopAIThread()

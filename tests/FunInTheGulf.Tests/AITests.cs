@@ -232,8 +232,8 @@ namespace FunInTheGulf.Tests
                 Board board = new Board(driver.Game);
                 board.Initialize();
                 board.LoadContent();
-                if (rows.Length > 0)
-                    Arrange(board, rows);
+                if (rows.Length > 0) // Black is the first player
+                    GameDriver.Arrange(board, Array.ConvertAll(rows, row => row.Replace('B', 'M').Replace('W', 'T')));
                 return board;
             });
         }
@@ -249,24 +249,6 @@ namespace FunInTheGulf.Tests
                 Globals.gameState = Globals.GameState.Playing;
                 Screen_Manager.ScreenManager.JumpToScreenByName("GameScreen");
             });
-        }
-
-        /// <summary>Leaves pieces only where the rows have them.</summary>
-        static void Arrange(Board board, string[] rows)
-        {
-            Tile[,] tiles = Field<Tile[,]>(board, "GameBoard");
-            List<Piece> pieces = Field<List<Piece>>(board, "GamePieces");
-            Queue<Piece> black = new Queue<Piece>(pieces.Where(p => p.Color == Color.Black));
-            Queue<Piece> white = new Queue<Piece>(pieces.Where(p => p.Color == Color.White));
-            pieces.Clear();
-            for (int row = 0; row < rows.Length; row++)
-                for (int col = 0; col < rows.Length; col++)
-                    if (rows[row][col] != '.')
-                    {
-                        Piece piece = (rows[row][col] == 'B' ? black : white).Dequeue();
-                        piece.HoldingTile = tiles[col, row];
-                        pieces.Add(piece);
-                    }
         }
 
         static T Field<T>(object o, string name)

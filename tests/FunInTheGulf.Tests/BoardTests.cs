@@ -41,7 +41,7 @@ namespace FunInTheGulf.Tests
                 PlayAnyMove();
                 Assert.True(See(() => Globals.CurrentPlayer == Globals.player1 && Globals.GameBoard.TotalTurnCount == turns + 2, 30000), "the computer did not answer");
 
-                Arrange("M.......",
+                driver.Arrange("M.......",
                         "........",
                         "........",
                         "M.......",
@@ -84,7 +84,7 @@ namespace FunInTheGulf.Tests
             {
                 Start(Multiplayer, 0, 2);
                 Assert.True(See(() => Active() == "GameScreen" && Globals.gameState == Globals.GameState.Playing));
-                Arrange("........",
+                driver.Arrange("........",
                         ".M......",
                         "........",
                         "....T...",
@@ -192,7 +192,7 @@ namespace FunInTheGulf.Tests
                 Move(new Point(7, 1), new Point(4, 4));
                 Assert.True(See(() => Globals.tutorialState == Globals.TutorialState.Five, 30000));
 
-                Arrange("M.......",
+                driver.Arrange("M.......",
                         "........",
                         "........",
                         "M.......",
@@ -300,7 +300,7 @@ namespace FunInTheGulf.Tests
             OnNewBoard(board =>
             {
                 // Row 3 holds three pieces, column 3 two, the diagonal down to the right three, the other diagonal two.
-                Arrange(board, "........",
+                GameDriver.Arrange(board, "........",
                                ".M......",
                                "........",
                                "T..M.M..",
@@ -319,7 +319,7 @@ namespace FunInTheGulf.Tests
         {
             OnNewBoard(board =>
             {
-                Arrange(board, "........",
+                GameDriver.Arrange(board, "........",
                                "........",
                                "........",
                                ".M.T....",
@@ -479,35 +479,6 @@ namespace FunInTheGulf.Tests
         static string Line(char[,] cells, Func<int, char> at)
         {
             return string.Concat(Enumerable.Range(1, cells.GetLength(0) - 2).Select(at));
-        }
-
-        /// <summary>The game's board, the player to move: M the first player's pieces, T the second's.</summary>
-        void Arrange(params string[] rows)
-        {
-            driver.Invoke(() =>
-            {
-                Globals.CurrentPlayer = Globals.player1;
-                Arrange(Globals.GameBoard, rows);
-            });
-        }
-
-        /// <summary>Leaves pieces only where the picture has them (M the first player's, T the second's).</summary>
-        static void Arrange(Board board, params string[] rows)
-        {
-            Tile[,] tiles = Field<Tile[,]>(board, "GameBoard");
-            List<Piece> pieces = Field<List<Piece>>(board, "GamePieces");
-            Queue<Piece> mine = new Queue<Piece>(pieces.Where(p => p.Color == Globals.player1.Color));
-            Queue<Piece> theirs = new Queue<Piece>(pieces.Where(p => p.Color == Globals.player2.Color));
-            pieces.Clear();
-            for (int row = 0; row < rows.Length; row++)
-                for (int col = 0; col < rows[row].Length; col++)
-                    if (rows[row][col] != '.')
-                    {
-                        Piece piece = (rows[row][col] == 'M' ? mine : theirs).Dequeue();
-                        piece.HoldingTile = tiles[col, row];
-                        piece.IsMoving = false;
-                        pieces.Add(piece);
-                    }
         }
 
         static char[,] Cells(params string[] rows)

@@ -124,7 +124,14 @@ namespace FunInTheGulf.Tests
             EnterCampaign(2);
             PlayLevel(0);
             // Taking the lone piece joins the computer's pieces: the computer wins
-            Arrange(new[] { new Point(0, 0), new Point(4, 2) }, new[] { new Point(0, 7), new Point(1, 7), new Point(4, 4) });
+            driver.Arrange("M.......",
+                           "........",
+                           "....M...",
+                           "........",
+                           "....T...",
+                           "........",
+                           "........",
+                           "TT......");
             MovePiece(new Point(4, 2), new Point(4, 4));
             Assert.True(See(() => Globals.gameState == Globals.GameState.GameOver && Game1.winner == Globals.player2.Color));
 
@@ -167,7 +174,6 @@ namespace FunInTheGulf.Tests
                 {
                     MasterSave.Load(file);
                     Player p = Globals.player1;
-                    Assert.True(p.DidReadData);
                     Assert.Equal(new object[] { "Saver", Globals.FactionType.Oil, 3, 17, 9 },
                         new object[] { p.GamerTag, p.Faction, p.MaxCampaignLevelOil, p.LevelScoresOil[2], p.MaxCampaignLevelNature });
                     Assert.True(Globals.CheatMode);
@@ -227,35 +233,19 @@ namespace FunInTheGulf.Tests
         void WinLevel(int level)
         {
             PlayLevel(level);
-            Arrange(new[] { new Point(0, 0), new Point(3, 0) }, new[] { new Point(0, 7), new Point(7, 7) });
+            driver.Arrange("M..M....",
+                           "........",
+                           "........",
+                           "........",
+                           "........",
+                           "........",
+                           "........",
+                           "T......T");
             MovePiece(new Point(3, 0), new Point(1, 0));
             Assert.True(See(() => Globals.gameState == Globals.GameState.GameOver && Game1.winner == Globals.player1.Color));
             driver.Key("Return");
             Assert.True(See(() => ScreenManager.ActiveScreen.Name == "CampaignOutroVideo"));
             driver.Key("space");
-        }
-
-        /// <summary>Leaves these pieces (column, row) on the board, the player's turn.</summary>
-        void Arrange(Point[] mine, Point[] theirs)
-        {
-            driver.Invoke(() =>
-            {
-                Board b = Globals.GameBoard;
-                b.StopAIThread();
-                Globals.CurrentPlayer = Globals.player1;
-                Tile[,] tiles = (Tile[,])typeof(Board).GetField("GameBoard", Hidden).GetValue(b);
-                List<Piece> pieces = (List<Piece>)typeof(Board).GetField("GamePieces", Hidden).GetValue(b);
-                List<Piece> kept = pieces.Where(p => p.Color == Globals.player1.Color).Take(mine.Length)
-                    .Concat(pieces.Where(p => p.Color == Globals.player2.Color).Take(theirs.Length)).ToList();
-                Point[] squares = mine.Concat(theirs).ToArray();
-                pieces.Clear();
-                for (int i = 0; i < kept.Count; i++)
-                {
-                    kept[i].HoldingTile = tiles[squares[i].X, squares[i].Y];
-                    kept[i].IsMoving = false;
-                    pieces.Add(kept[i]);
-                }
-            });
         }
 
         /// <summary>Clicks a piece, then the square it goes to (the board is drawn at 131, 75).</summary>

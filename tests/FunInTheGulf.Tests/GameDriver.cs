@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +8,7 @@ using System.Threading;
 using LOA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,6 +37,11 @@ namespace FunInTheGulf.Tests
                 try
                 {
                     Game = new Game1();
+                    // The placeholder clips end by themselves after a few seconds: an hour long, only a key that skips them ends them.
+                    Type video = typeof(VideoScreen).Assembly.GetType("Microsoft.Xna.Framework.Media.Video");
+                    foreach (string clip in new[] { "Video/company", "Video/game" })
+                        video.GetProperty("Duration").SetValue(typeof(Microsoft.Xna.Framework.Content.ContentManager).GetMethod("Load")
+                            .MakeGenericMethod(video).Invoke(Game.Content, new object[] { clip }), TimeSpan.FromHours(1));
                     Game.Window.Title = "FunInTheGulfTest";
                     Game.Components.Add(new Invoker(Game, actions, () => frames++));
                     started.Set();
@@ -51,7 +58,7 @@ namespace FunInTheGulf.Tests
         }
 
         /// <summary>What the player saw on the way from the start to the main menu.</summary>
-        public readonly System.Collections.Generic.List<string> Started = new System.Collections.Generic.List<string>();
+        public readonly List<string> Started = new List<string>();
 
         void StartToMainMenu()
         {
@@ -73,7 +80,7 @@ namespace FunInTheGulf.Tests
         bool VideoPlaying()
         {
             var field = typeof(Game1).GetField("videoScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            return ((VideoScreen)field.GetValue(Game)).VideoState == Microsoft.Xna.Framework.Media.MediaState.Playing;
+            return ((VideoScreen)field.GetValue(Game)).VideoState == MediaState.Playing;
         }
 
         /// <summary>Back to the main menu, as Game1 does when a game ends.</summary>
@@ -196,6 +203,36 @@ namespace FunInTheGulf.Tests
                 for (int p = 0; p < players.Length; p++)
                     for (int i = 0; i < playerFields.Length; i++) playerFields[i].SetValue(players[p], fields[p][i]);
             };
+        }
+
+        /// <summary>The game's board as the rows have it, the first player to move.</summary>
+        public void Arrange(params string[] rows)
+        {
+            Invoke(() =>
+            {
+                Globals.GameBoard.StopAIThread();
+                Globals.CurrentPlayer = Globals.player1;
+                Arrange(Globals.GameBoard, rows);
+            });
+        }
+
+        /// <summary>Leaves pieces only where the rows have them: M the first player's, T the second's.</summary>
+        public static void Arrange(Board board, params string[] rows)
+        {
+            Tile[,] tiles = (Tile[,])typeof(Board).GetField("GameBoard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+            List<Piece> pieces = (List<Piece>)typeof(Board).GetField("GamePieces", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(board);
+            Queue<Piece> mine = new Queue<Piece>(pieces.Where(p => p.Color == Globals.player1.Color));
+            Queue<Piece> theirs = new Queue<Piece>(pieces.Where(p => p.Color == Globals.player2.Color));
+            pieces.Clear();
+            for (int row = 0; row < rows.Length; row++)
+                for (int col = 0; col < rows[row].Length; col++)
+                    if (rows[row][col] != '.')
+                    {
+                        Piece piece = (rows[row][col] == 'M' ? mine : theirs).Dequeue();
+                        piece.HoldingTile = tiles[col, row];
+                        piece.IsMoving = false;
+                        pieces.Add(piece);
+                    }
         }
 
         public void Dispose() { }

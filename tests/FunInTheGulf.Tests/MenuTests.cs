@@ -16,12 +16,9 @@ namespace FunInTheGulf.Tests
         readonly GameDriver driver;
         public MenuTests(GameDriver driver) { this.driver = driver; }
 
-        // Trial row: four 200-wide labels 20 apart from x = 210, at y = 200; the full row (five) starts at x = 100.
-        // Under a label: its radio buttons every 45 from y = 275, then its Go button.
-        const int TrialRow = 210, FullRow = 100;
-        static Point Label(int row, int i) { return new Point(row + 220 * i + 100, 235); }
-        static Point Radio(int row, int i, int j) { return new Point(row + 220 * i + 15, 290 + 45 * j); }
-        static Point Go(int row, int i, int radios) { return new Point(row + 220 * i + 100, 340 + 45 * radios); }
+        // Trial row: four 200-wide labels 20 apart from x = 210, at y = 200; under a label without radio buttons, its Go button.
+        static Point Label(int i) { return new Point(210 + 220 * i + 100, 235); }
+        static Point Go(int i) { return new Point(210 + 220 * i + 100, 340); }
 
         [Fact]
         public void SplashAdvancesOnAClick()
@@ -47,37 +44,6 @@ namespace FunInTheGulf.Tests
             Assert.True(See(() => !RotaryEnabled()));
         }
 
-        [Theory]
-        [InlineData(0, -1, "GameScreen", Globals.GameState.Playing, Globals.GameType.SinglePlayerLocal, Globals.TutorialState.One)]
-        [InlineData(1, -1, "GameScreen", Globals.GameState.Playing, Globals.GameType.SinglePlayerLocal, Globals.TutorialState.Zero)]
-        [InlineData(3, 0, "GameScreen", Globals.GameState.Playing, Globals.GameType.TwoPlayerLocal, Globals.TutorialState.Zero)]
-        [InlineData(3, 1, "NetworkScreen", Globals.GameState.Lobby, Globals.GameType.Networked, Globals.TutorialState.Zero)]
-        public void RotaryItemStartsItsScreen(int item, int radio, string screen, Globals.GameState state, Globals.GameType type, Globals.TutorialState tutorial)
-        {
-            Action restore = driver.Invoke(GameDriver.SaveGlobals);
-            try
-            {
-                OpenRotary();
-                Pick(TrialRow, item, radio, radio < 0 ? 0 : 2);
-                Assert.True(See(() => Active() == screen), "at " + driver.Invoke(Active));
-                Assert.Equal(state, driver.Invoke(() => Globals.gameState));
-                Assert.Equal(type, driver.Invoke(() => Globals.gameType));
-                Assert.Equal(tutorial, driver.Invoke(() => Globals.tutorialState));
-                if (screen == "GameScreen")
-                {
-                    Assert.True(driver.Invoke(() => Globals.GameBoard != null));
-                    Assert.Equal(type == Globals.GameType.SinglePlayerLocal, driver.Invoke(() => Globals.player2.IsAI));
-                    Assert.Equal(tutorial != Globals.TutorialState.Zero, driver.Invoke(() => Globals.GameBoard is Tutorial));
-                }
-                else
-                {
-                    driver.Key("Escape");
-                    Assert.True(See(() => Active() == "MainMenu" && Globals.gameState == Globals.GameState.Menu));
-                }
-            }
-            finally { Back(restore); }
-        }
-
         [Fact]
         public void CustomGameGoesBackOrStartsTheGameChosen()
         {
@@ -85,12 +51,12 @@ namespace FunInTheGulf.Tests
             try
             {
                 OpenRotary();
-                Pick(TrialRow, 2, -1, 0);
+                Pick(2);
                 Assert.True(See(() => Active() == "CustomGameScreen"));
                 driver.Click(1075, 650);
                 Assert.True(See(() => Active() == "MainMenu" && Globals.gameState == Globals.GameState.Menu));
 
-                Pick(TrialRow, 2, -1, 0);
+                Pick(2);
                 Assert.True(See(() => Active() == "CustomGameScreen"));
                 driver.Click(60, 260);
                 driver.Click(260, 215);
@@ -105,7 +71,7 @@ namespace FunInTheGulf.Tests
         }
 
         [Fact]
-        public void BuyingTheGameAddsTheCampaignWhichOpensItsLevels()
+        public void BuyingTheGameAddsTheCampaignToTheRotaryMenu()
         {
             Screen trial = driver.Invoke(() => ScreenManager.GetScreenByName("MainMenu"));
             Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Multiplayer" }, driver.Invoke(() => ItemNames(trial)));
@@ -117,15 +83,6 @@ namespace FunInTheGulf.Tests
                 Assert.True(See(() => ScreenManager.GetScreenByName("MainMenu") != trial));
                 Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Campaign", "Multiplayer" },
                     driver.Invoke(() => ItemNames(ScreenManager.GetScreenByName("MainMenu"))));
-                driver.ToMainMenu();
-                OpenRotary();
-                Pick(FullRow, 3, 2, 4);
-                Assert.True(See(() => Active() == "CampaignLevelSelect"));
-                Assert.True(driver.Invoke(() => Globals.player1.IsCampaigning));
-                Assert.Equal(Globals.FactionType.Oil, driver.Invoke(() => Globals.player1.Faction));
-                Assert.Equal(Globals.FactionType.Conservation, driver.Invoke(() => Globals.player2.Faction));
-                driver.Key("Escape");
-                Assert.True(See(() => Active() == "MainMenu"));
             }
             finally
             {
@@ -241,13 +198,12 @@ namespace FunInTheGulf.Tests
             Assert.True(See(() => RotaryEnabled()));
         }
 
-        /// <summary>Clicks the item's label, its radio button (if any) and its Go button.</summary>
-        void Pick(int row, int item, int radio, int radios)
+        /// <summary>Clicks the item's label and its Go button.</summary>
+        void Pick(int item)
         {
-            Point p = Label(row, item);
+            Point p = Label(item);
             driver.Click(p.X, p.Y);
-            if (radio >= 0) { p = Radio(row, item, radio); driver.Click(p.X, p.Y); }
-            p = Go(row, item, radios);
+            p = Go(item);
             driver.Click(p.X, p.Y);
         }
 

@@ -144,7 +144,7 @@ namespace FunInTheGulf.Tests
         }
 
         [Fact]
-        public void JoiningASessionThatEndedAfterItWasListedShowsTheNetworkError()
+        public void JoiningASessionThatEndedAfterItWasListedShowsTheNetworkErrorAndEscapeLeavesTheLobby()
         {
             other = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink, Gamer.SignedInGamers, 2, 0, Properties(), null, null));
 
@@ -159,6 +159,11 @@ namespace FunInTheGulf.Tests
             driver.Click(640, 603);
             Assert.True(driver.WaitFor(() => driver.Invoke(() => ScreenManager.ActiveScreen.Name == "MainMenu" &&
                 Globals.currentNetworkState == Globals.NetState.SignIn && Globals.SearchSessions)));
+
+            OpenNetworkScreen();
+            driver.Key("Escape");
+            Assert.True(driver.WaitFor(() => driver.Invoke(() => ScreenManager.ActiveScreen.Name == "MainMenu" &&
+                Globals.gameState == Globals.GameState.Menu && Globals.gameType == Globals.GameType.SinglePlayerLocal)));
         }
 
         #region The player's way
