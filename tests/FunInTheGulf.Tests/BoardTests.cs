@@ -42,13 +42,13 @@ namespace FunInTheGulf.Tests
                 Assert.True(See(() => Globals.CurrentPlayer == Globals.player1 && Globals.GameBoard.TotalTurnCount == turns + 2, 30000), "the computer did not answer");
 
                 driver.Arrange("M.......",
-                        "........",
-                        "........",
-                        "M.......",
-                        "........",
-                        "........",
-                        "........",
-                        "....T..T");
+                               "........",
+                               "........",
+                               "M.......",
+                               "........",
+                               "........",
+                               "........",
+                               "....T..T");
                 Move(new Point(0, 3), new Point(0, 1));
                 Assert.True(See(() => Globals.gameState == Globals.GameState.GameOver && Game1.winner == Globals.player1.Color));
 
@@ -85,13 +85,13 @@ namespace FunInTheGulf.Tests
                 Start(Multiplayer, 0, 2);
                 Assert.True(See(() => Active() == "GameScreen" && Globals.gameState == Globals.GameState.Playing));
                 driver.Arrange("........",
-                        ".M......",
-                        "........",
-                        "....T...",
-                        "........",
-                        "........",
-                        "......M.",
-                        "T.......");
+                               ".M......",
+                               "........",
+                               "....T...",
+                               "........",
+                               "........",
+                               "......M.",
+                               "T.......");
                 Player mover = driver.Invoke(() => Globals.CurrentPlayer);
                 char[,] before = Cells();
 
@@ -193,13 +193,13 @@ namespace FunInTheGulf.Tests
                 Assert.True(See(() => Globals.tutorialState == Globals.TutorialState.Five, 30000));
 
                 driver.Arrange("M.......",
-                        "........",
-                        "........",
-                        "M.......",
-                        "........",
-                        "........",
-                        "........",
-                        "....T..T");
+                               "........",
+                               "........",
+                               "M.......",
+                               "........",
+                               "........",
+                               "........",
+                               "....T..T");
                 Move(new Point(0, 3), new Point(0, 1));
                 Assert.True(See(() => Globals.tutorialState == Globals.TutorialState.Seven && Globals.gameState == Globals.GameState.GameOver));
 
@@ -301,13 +301,13 @@ namespace FunInTheGulf.Tests
             {
                 // Row 3 holds three pieces, column 3 two, the diagonal down to the right three, the other diagonal two.
                 GameDriver.Arrange(board, "........",
-                               ".M......",
-                               "........",
-                               "T..M.M..",
-                               "....T...",
-                               ".M.T....",
-                               "........",
-                               "........");
+                                          ".M......",
+                                          "........",
+                                          "T..M.M..",
+                                          "....T...",
+                                          ".M.T....",
+                                          "........",
+                                          "........");
                 Point[] moves = board.GetPossibleMoves(3, 3, board.GetGameBoardAsCharArray()).Select(Square).OrderBy(p => p.X * 10 + p.Y).ToArray();
                 // Not (6, 6): over the opponent's (4, 4); not (1, 5): onto its own.
                 Assert.Equal(new[] { new Point(0, 0), new Point(0, 3), new Point(3, 1), new Point(3, 5), new Point(5, 1), new Point(6, 3) }, moves);
@@ -320,13 +320,13 @@ namespace FunInTheGulf.Tests
             OnNewBoard(board =>
             {
                 GameDriver.Arrange(board, "........",
-                               "........",
-                               "........",
-                               ".M.T....",
-                               "........",
-                               "......T.",
-                               "........",
-                               "M.......");
+                                          "........",
+                                          "........",
+                                          ".M.T....",
+                                          "........",
+                                          "......T.",
+                                          "........",
+                                          "M.......");
                 char[,] start = board.GetGameBoardAsCharArray();
                 Move capture = new Move(new Point(1, 3), new Point(3, 3));
                 Assert.True(board.MoveIsCapture(capture, start));

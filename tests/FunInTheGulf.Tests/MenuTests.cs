@@ -75,7 +75,6 @@ namespace FunInTheGulf.Tests
         {
             Screen trial = driver.Invoke(() => ScreenManager.GetScreenByName("MainMenu"));
             Assert.Equal(new[] { "Tutorial", "QuickPlay", "CustomGame", "Multiplayer" }, driver.Invoke(() => ItemNames(trial)));
-            Action restore = driver.Invoke(GameDriver.SaveGlobals);
             FieldInfo isTrial = typeof(Game1).GetField("isTrial", BindingFlags.NonPublic | BindingFlags.Instance);
             try
             {
@@ -87,7 +86,7 @@ namespace FunInTheGulf.Tests
             finally
             {
                 driver.Invoke(() => { ScreenManager.ReplaceScreen(ref trial); isTrial.SetValue(driver.Game, true); Guide.SimulateTrialMode = true; });
-                Back(restore);
+                CloseRotary();
             }
         }
 
