@@ -106,6 +106,18 @@ namespace FunInTheGulf.Tests
         }
 
         [Fact]
+        public void ReplayedEarlierLevelWonOpensNoLevel()
+        {
+            driver.Invoke(() => Globals.player1.MaxCampaignLevelNature = 2);
+            EnterCampaign(1);
+            Assert.Equal(3, LevelsOpen());
+            WinLevel(0);
+            Assert.True(See(() => ScreenManager.ActiveScreen.Name == "CampaignLevelSelect"));
+            Assert.Equal(3, LevelsOpen());
+            Assert.Equal(2, driver.Invoke(() => Globals.player1.MaxCampaignLevelNature));
+        }
+
+        [Fact]
         public void WithEveryLevelOpenOnlyTheLastLevelWonShowsTheCredits()
         {
             EnterCampaign(0);
@@ -189,6 +201,19 @@ namespace FunInTheGulf.Tests
                     Directory.Delete(home, true);
             }
             driver.Key("Shift_L");   // the test game's window back in front
+        }
+
+        [Fact]
+        public void AchievementMadeWithSavedProgressShowsNoBox()
+        {
+            List<string> boxes = new List<string>();
+            driver.Invoke(() =>
+            {
+                Guide.AnswerMessageBox = (title, text, buttons) => { boxes.Add(text); return 0; };
+                new Achievement("Getting There", 1, true, 1);
+                new Achievement("Game Loser", 0, false, 1);
+            });
+            Assert.Empty(boxes);
         }
 
         #region Playing the campaign

@@ -12,9 +12,9 @@ namespace LOA
         public Achievement(string achievement, int count, bool hasAchievement, int numberHitsReq)
         {
             this.AchievementName = achievement;
-            this.Count = count;
             this.hasAchievement = hasAchievement;
             requiredNumHits = numberHitsReq;
+            this.Count = count;
         }
 
         public Achievement(string achievement, bool hasAchievement, int numberHitsReq)

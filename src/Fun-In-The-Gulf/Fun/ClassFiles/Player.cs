@@ -73,7 +73,7 @@ namespace LOA
             if (currentCampaignLevel == 9) {
                 didJustWinCampaign = true;
             }
-            if (maxCampaignLevel < 9)
+            if (maxCampaignLevel < 9 && currentCampaignLevel == maxCampaignLevel)
                 maxCampaignLevel++;
             if (currentCampaignLevel < 9)
                 currentCampaignLevel++;
