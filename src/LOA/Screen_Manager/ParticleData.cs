@@ -13,6 +13,8 @@ namespace Screen_Manager
         public Vector2 OrginalPosition;
         public Vector2 Accelaration;
         public Vector2 Direction;
+        public int Texture;
+        public int Rotation;
         #region Set each game update
         public Vector2 Position;
         public float Scaling;

@@ -64,6 +64,7 @@ namespace LOA
             AchievementNameToDraw = "You did a cool thing: " + AchievementNameToDraw + "! ";
             Console.WriteLine(AchievementNameToDraw); 
             timeWhenAchievementDrawingBegan = DateTime.Now.TimeOfDay;
+            DrawAchievement = true;
             List<String> choices = new List<String>();
 
             Audio.PlaySound("Sounds/Effects/MenuSelection");
@@ -84,7 +85,7 @@ namespace LOA
         public static void Draw(SpriteBatch spriteBatch, GameTime gameTime)
         {
              if (DrawAchievement){
-                 if (DateTime.Now.TimeOfDay - timeWhenAchievementDrawingBegan >= timeToDrawAchievement){
+                 if (DateTime.Now.TimeOfDay - timeWhenAchievementDrawingBegan < timeToDrawAchievement){
                     spriteBatch.DrawString(font, AchievementNameToDraw, new Vector2(0, 0), Color.White);
                  }
             }

@@ -57,8 +57,8 @@ namespace SoldeRel
             timeSinceStart += time;
 
             //Then we need to move the sprite each update
-            //First we need to add our current acceleration to the acceleration (velocity) to increase it, 
-            acceleration += acceleration * time;
+            //First we need to add our current acceleration to the velocity to increase it, 
+            velocity += acceleration * time;
 
             //Then we add the velocity scaled by the elapsed time to update the x,y coords of position
             position += velocity * time;

@@ -84,8 +84,8 @@ namespace SoldeRel
         public void Update(GameTime time)
         {
 
-            float elapsedTime = time.ElapsedGameTime.Milliseconds / 1000.0f;
-            spawnTimer += time.ElapsedGameTime.Milliseconds / 1000.0f;
+            float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
             {
@@ -124,7 +124,7 @@ namespace SoldeRel
             vel.X = randomGen.Next((int)minVelocity.X, (int)maxVelocity.X);
             vel.Y = randomGen.Next((int)minVelocity.Y, (int)maxVelocity.Y);
 
-            float life = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan);
+            float life = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan + 1);
 
             Vector2 acc = acceleration;
 

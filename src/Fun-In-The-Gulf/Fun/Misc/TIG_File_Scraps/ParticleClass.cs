@@ -78,6 +78,8 @@ namespace Screen_Manager
 
             particle.Direction = displacement * 2.0f;
             particle.Accelaration = -particle.Direction;
+            particle.Texture = Texture;
+            particle.Rotation = Rotation;
             particleList.Add(particle);
         }
 
@@ -116,7 +118,7 @@ namespace Screen_Manager
             for (int i = 0; i < particleList.Count; i++)
             {
                 ParticleData particle = particleList[i];
-                spriteBatch.Draw(ParticleTexture[Texture], particle.Position, null, particle.ModColor, Rotation, new Vector2(256, 256), particle.Scaling, SpriteEffects.None, 1);
+                spriteBatch.Draw(ParticleTexture[particle.Texture], particle.Position, null, particle.ModColor, particle.Rotation, new Vector2(256, 256), particle.Scaling, SpriteEffects.None, 1);
             }
         }
      }
