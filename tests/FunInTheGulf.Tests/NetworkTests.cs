@@ -73,10 +73,15 @@ namespace FunInTheGulf.Tests
         public void GameHostsTheOtherJoinsAndTheHostWinsWithTheWinButton()
         {
             OpenNetworkScreen();
-            // Create waits for the screen's first search: the player sees "No Games available.." first.
+            // Create waits for a running search: the player sees "No Games available.." first.
             Assert.True(driver.WaitFor(() => driver.Invoke(() => (bool)Field(Screen("NetworkScreen"), "DrawNoSessionAvailable")), 5000));
             driver.Click(956, 632);
             Assert.True(driver.WaitFor(() => driver.Invoke(() => Globals.currentNetworkState == Globals.NetState.FindPlayer && Globals.networkSession != null)));
+            // The host's wait for a second player counts down; back in its lobby, the service handles each event once.
+            FieldInfo timeOut = typeof(NetworkService).GetField("serverTimeOut", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(driver.WaitFor(() => driver.Invoke(() => (float)timeOut.GetValue(Globals.networkService) < 60), 3000), "the host's wait did not count down");
+            driver.Invoke(() => Globals.networkService.EnterLobby());
+            Assert.Single(driver.Invoke(() => ((Delegate)Field(Globals.networkSession, "GameStarted")).GetInvocationList()));
 
             AvailableNetworkSessionCollection found = NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink, 1, Properties(), null, null));
             Assert.Equal(Gamer.SignedInGamers[PlayerIndex.One].Gamertag, Assert.Single(found).HostGamertag);
@@ -125,13 +130,16 @@ namespace FunInTheGulf.Tests
             SelectListedSession();
             driver.Click(323, 632);
             Assert.True(driver.WaitFor(() => { other.Update(); return other.AllGamers.Count == 2; }), "the game did not join");
+            // The host's faction packet comes after the client has seen both gamers: the client waits for it.
+            Assert.True(driver.WaitFor(() => driver.Invoke(() => Globals.networkSession != null && Globals.networkSession.AllGamers.Count == 2)));
+            driver.Invoke(() => { });
+            Send((int)Globals.MessageType.faction, 2);
             Assert.True(driver.WaitFor(() => { other.Update(); return other.RemoteGamers[0].IsReady; }), "the game did not get ready");
+            Assert.Equal(new[] { Globals.FactionType.Nature, Globals.FactionType.Rogue }, driver.Invoke(() => new[] { Globals.player1.Faction, Globals.player2.Faction }));
             other.StartGame();
             WaitForGameStart();
 
-            // The host's faction packet can come after the client has looked for it: the board passes over it.
             // The game joined as White; the host (Black) moves first.
-            Send((int)Globals.MessageType.faction, 2);
             SendToGame(new[] { 1, 0, 3, 2 });
             Assert.Equal(new[] { 7, 5, 5, 5 }, PlayOnGame(new[] { 7, 5, 5, 5 }));
 

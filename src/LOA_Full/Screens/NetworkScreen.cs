@@ -298,7 +298,6 @@ namespace Screen_Manager
                     DrawNoSessionAvailable = false;
                     CurrentAvailableSessions = availSessions;
                     listSessions = true;
-                    availSessions.Dispose();
                     
                 }
                 else
@@ -446,7 +445,8 @@ namespace Screen_Manager
             if (Globals.networkSession != null)
             {
                 LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
-                if (Globals.networkSession.AllGamers.Count == 2)
+                // the host sends the faction once it sees the second gamer, which is after the client does
+                if (Globals.networkSession.AllGamers.Count == 2 && gamer.IsDataAvailable)
                 {
                     GetFactions();
 
@@ -546,7 +546,7 @@ namespace Screen_Manager
 
                 case Globals.NetState.CreateSession:
 
-                    if (asyncResult != null && asyncResult.IsCompleted)
+                    if (asyncResult == null || asyncResult.IsCompleted)
                     {
                         Update_CreateSession();
                     }

@@ -587,8 +587,8 @@ namespace LOA
 
             // Networking : Given seconds since last update and XNA's networking,  update.
             Globals.gameTimeSeconds = (int)gameTime.TotalGameTime.TotalSeconds;
-            Globals.networkManager.Update(gameTime.ElapsedGameTime.Seconds);
-            Globals.networkService.Update(gameTime.ElapsedGameTime.Seconds);
+            Globals.networkManager.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
+            Globals.networkService.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
 
             UserAction.Update();
 

@@ -83,16 +83,21 @@ namespace Tomahawk.Runtime.Networking
             switch (newState)
             {
                 case NetServiceStates.InLobby:
+                    NetworkSession lobbyNetSession = currentNetSession;
                     if (createdNetSession != null)
                         currentNetSession = createdNetSession;
                     if (joinedNetSession != null)
                         currentNetSession = joinedNetSession;
-                    currentNetSession.GameStarted += new EventHandler<GameStartedEventArgs>(currentNetSession_GameStarted);
-                    currentNetSession.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(currentNetSession_SessionEnded);
-                    currentNetSession.HostChanged += new EventHandler<HostChangedEventArgs>(currentNetSession_HostChanged);
-                    currentNetSession.GamerLeft += new EventHandler<GamerLeftEventArgs>(currentNetSession_GamerLeft);
-                    currentNetSession.GamerJoined += new EventHandler<GamerJoinedEventArgs>(currentNetSession_GamerJoined);
-                    currentNetSession.GameEnded += new EventHandler<GameEndedEventArgs>(currentNetSession_GameEnded);
+                    // back in the lobby of the same session (a game ended): its events are handled already
+                    if (currentNetSession != lobbyNetSession)
+                    {
+                        currentNetSession.GameStarted += new EventHandler<GameStartedEventArgs>(currentNetSession_GameStarted);
+                        currentNetSession.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(currentNetSession_SessionEnded);
+                        currentNetSession.HostChanged += new EventHandler<HostChangedEventArgs>(currentNetSession_HostChanged);
+                        currentNetSession.GamerLeft += new EventHandler<GamerLeftEventArgs>(currentNetSession_GamerLeft);
+                        currentNetSession.GamerJoined += new EventHandler<GamerJoinedEventArgs>(currentNetSession_GamerJoined);
+                        currentNetSession.GameEnded += new EventHandler<GameEndedEventArgs>(currentNetSession_GameEnded);
+                    }
                     OnSessionCreated();
                     break;
                 case NetServiceStates.Playing:
@@ -229,7 +234,7 @@ namespace Tomahawk.Runtime.Networking
             {
                 foundNetSessions = NetworkSession.EndFind(ar);
                 Console.WriteLine("Network service: Games found: " + foundNetSessions.Count.ToString());
-                if (foundNetSessions.Count == 0)
+                if (foundNetSessions.Count <= SelectedSession)
                 {
                     OnNoGamesFound();
                 }
