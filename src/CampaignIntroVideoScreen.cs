@@ -134,6 +134,7 @@ namespace Screen_Manager // note: put your project namespace here
 
 					if (imagePositionYou.X + characterTextureYou.Width > imagePositionOpponent.X)
 						finished = true;
+					moveTimer = gameTime.TotalGameTime;
 				}
 			}
 

@@ -100,6 +100,7 @@ namespace Screen_Manager // note: put your project namespace here
             {
                 if (player.State != MediaState.Stopped)
                     player.Stop();
+                HasPlayedVideo = false;
                 LOA.Audio.PlaySound(@"Sounds/Effects/MenuBack");
                 ScreenManager.JumpToScreenByName("MainMenu");
             }

@@ -133,7 +133,7 @@ namespace ElementalEntrapment {
         }
         public bool Selected {
             get { return state == ScreenObjectState.Selected; }
-            set { state = ScreenObjectState.Selected; }
+            set { state = value ? ScreenObjectState.Selected : ScreenObjectState.Normal; }
         }
         public bool Suggested {
             get { return suggested; }
@@ -226,7 +226,7 @@ namespace ElementalEntrapment {
                                 OnClick(this);
                             }
 
-                            mouseOverTimer.Stop();
+                            mouseOverTimer.Reset();
                             mouseOverTimer.Start();
                         }
                     }
@@ -260,14 +260,15 @@ namespace ElementalEntrapment {
                 long curTime = Environment.TickCount;
                 if (Selected) {
 
-                    if (OnKeyDown != null) {
+                    if (OnKeyDown != null || OnKeyUp != null) {
                         Keys[] cks = currentKeyboardState.GetPressedKeys();
                         for (int i = 0; i < cks.Length; i++) {
                             Keys k = cks[i];
                             if (!previousKeyboardState.IsKeyDown(k)) {
                                 keyTimers[k] = new KeyInfo(curTime, 500);
 
-                                OnKeyDown(this, k, bShift);
+                                if (OnKeyDown != null)
+                                    OnKeyDown(this, k, bShift);
                             } else {
                                 if (!keyTimers.ContainsKey(k))
                                     continue;
@@ -276,7 +277,8 @@ namespace ElementalEntrapment {
                                 if (curTime - info.time >= info.delay) {
                                     keyTimers.Remove(k);
                                     keyTimers[k] = new KeyInfo(info.time + info.delay, 0);
-                                    OnKeyDown(this, k, bShift);
+                                    if (OnKeyDown != null)
+                                        OnKeyDown(this, k, bShift);
                                 }
                             }
                         }
@@ -324,7 +326,7 @@ namespace ElementalEntrapment {
         public void Select() {
             state = ScreenObjectState.Selected;
             if (OnClick != null) OnClick(this);
-            mouseOverTimer.Stop();
+            mouseOverTimer.Reset();
             mouseOverTimer.Start();
         }
 

@@ -216,10 +216,10 @@ namespace LOA
             if (Globals.GameBoard.CheckForVictory() == Color.Black)
             {
                 Globals.tutorialState = Globals.TutorialState.Seven;
-                Achievements.IncrementAchievement("Tutorial Completed!");
-                Achievements.IncrementAchievement("Tutorial Completed!");
                 if (!played[7])
                 {
+                    Achievements.IncrementAchievement("Tutorial Completed!");
+                    Achievements.IncrementAchievement("Tutorial Completed!");
                     Audio.PlayMusic("Sounds/Tutorial/Sound7");
                     played[7] = true;
                     Achievements.IncrementAchievement("Successful Tutorial!");
@@ -230,10 +230,10 @@ namespace LOA
             if (Globals.GameBoard.CheckForVictory() == Color.White)
             {
                 Globals.tutorialState = Globals.TutorialState.Eight;
-                Achievements.IncrementAchievement("Tutorial Completed!");
-                Achievements.IncrementAchievement("Tutorial Completed!");
                 if (!played[8])
                 {
+                    Achievements.IncrementAchievement("Tutorial Completed!");
+                    Achievements.IncrementAchievement("Tutorial Completed!");
                     Audio.PlayMusic("Sounds/Tutorial/Sound8");
                     played[8] = true;
                 }

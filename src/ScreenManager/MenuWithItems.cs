@@ -147,7 +147,8 @@ namespace Screen_Manager
                 else
                     oil.AddExplosion(mousePosition, 3, 100, 500, gameTime, 2, 4);
             }
-            else if (UserAction.MenuUp(Globals.player1.Index))
+
+            if (UserAction.MenuUp(Globals.player1.Index))
             {
                 Audio.PlaySound("Sounds/Effects/MenuMove");
                 CurrentMenuItem--;

@@ -58,7 +58,7 @@ namespace ElementalEntrapment.Components
 
         public string Label {
             get { return label; }
-            set { label = value; }
+            set { label = value; boundingBox.Width = buttonIdle.Width + 10 + (int)font.MeasureString(label).X; }
         }
 
         public bool IsPicked {

@@ -79,11 +79,13 @@ namespace LOA
 
         public void AddItem(string s)
         {
-            if (listItems.Length <= 5)
+            if (this.ItemCount < listItems.Length)
+            {
                 this.listItems[this.ItemCount] = new BoxListItem(game, s, new Vector2(this.listItemPosition.X, this.listItemPosition.Y + this.ItemCount * listItemSeparation));
 
-            this.listItems[this.ItemCount].Initialize();
-            this.ItemCount++;
+                this.listItems[this.ItemCount].Initialize();
+                this.ItemCount++;
+            }
         }
 
         public void ClearBox()
@@ -94,6 +96,7 @@ namespace LOA
                     listItems[i] = null;
             }
             ItemCount = 0;
+            selectedIndex = -1;
         }
         
         

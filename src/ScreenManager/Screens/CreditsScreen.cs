@@ -87,8 +87,8 @@ namespace Screen_Manager
                         }
                         else
                         {
-                            curBeginIndex = curEndIndex + 1;
-                            curEndIndex += 2;
+                            curBeginIndex = curEndIndex;
+                            curEndIndex += 1;
                         }
                         c += (int)(spriteFont.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZ").Y * 1.5); //1.5 for padding
                         totalCreditsHeight += (int)(spriteFont.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZ").Y * 1.5);
@@ -97,6 +97,7 @@ namespace Screen_Manager
 
                     line = reader.ReadLine();
                 }
+                reader.Dispose();
             }
 
             spriteBatch.End();

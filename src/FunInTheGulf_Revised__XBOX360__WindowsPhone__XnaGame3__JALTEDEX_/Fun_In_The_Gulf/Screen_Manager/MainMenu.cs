@@ -211,7 +211,7 @@ namespace Screen_Manager
                         playEnabled = false;
                         rotaryMenu.Enabled = true;
                         LOA.Audio.PlaySound("Sounds/Effects/MenuSelection");
-                        if (resumePlay && Globals.GameBoard != null && Globals.GameBoard.CheckForVictory() != null)
+                        if (resumePlay && Globals.GameBoard != null && Globals.GameBoard.CheckForVictory() == null)
                         {
                             EnableResumeMenuButton();
                             resumePlay = false;
@@ -226,7 +226,7 @@ namespace Screen_Manager
                         {
                             // handle case where menu was entered
                             //  via game board
-                            if (resumeButton.Enabled && Globals.GameBoardFromFile != null)
+                            if (resumeButton.Enabled && Globals.GameBoard != null)
                             {
                                 resumePlay = true;
                             }

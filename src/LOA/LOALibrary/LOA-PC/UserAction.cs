@@ -887,6 +887,7 @@ namespace LOA
         public static bool BoardRight(PlayerIndex playerIndex)
         {
             return (DPadRightJUSTPressed(playerIndex) ||
+                    RightArrowKeyJUSTPressed() ||
                     LeftThumbstickRightJUSTPressed(playerIndex) ||
                     RightThumbstickRightJUSTPressed(playerIndex));
         }
