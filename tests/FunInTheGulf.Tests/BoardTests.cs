@@ -74,6 +74,12 @@ namespace FunInTheGulf.Tests
                     Assert.Equal(' ', cells[move[0].Y, move[0].X]);
                     Assert.Equal(Label(mover.Color), cells[move[1].Y, move[1].X]);
                 }
+                // The arrow keys move the pointer a square
+                Click(new Point(3, 4));
+                driver.Key("Right");
+                Assert.True(See(() => Globals.MousePosition.X / Globals.TileSize == 4 && Globals.MousePosition.Y / Globals.TileSize == 4));
+                driver.Key("Left");
+                Assert.True(See(() => Globals.MousePosition.X / Globals.TileSize == 3));
             });
         }
 
@@ -225,6 +231,11 @@ namespace FunInTheGulf.Tests
                 object resume = driver.Invoke(() => Field<object>(MainMenu(), "resumeButton"));
                 Assert.True(See(() => Active() == "MainMenu" && Globals.gameState == Globals.GameState.Menu
                     && (bool)resume.GetType().GetProperty("Enabled").GetValue(resume)));
+                // Out of the menu and Play again: the game can still be resumed
+                driver.Key("Escape");
+                Assert.True(See(() => Field<bool>(MainMenu(), "playEnabled")));
+                driver.Key("Return");
+                Assert.True(See(() => !Field<bool>(MainMenu(), "playEnabled") && (bool)resume.GetType().GetProperty("Enabled").GetValue(resume)));
 
                 Point resumeAt = ButtonCenter(driver.Invoke(MainMenu), typeof(MainMenu), "resumeButton");
                 Click(resumeAt.X, resumeAt.Y);

@@ -130,6 +130,18 @@ namespace FunInTheGulf.Tests
         }
 
         [Fact]
+        public void LevelIntroStepsTheCharactersOnceASecond()
+        {
+            EnterCampaign(3);
+            driver.Click(160, 115);
+            Assert.True(See(() => ScreenManager.ActiveScreen.Name == "CampaignIntroVideo"));
+            Thread.Sleep(2500);
+            Assert.Equal("CampaignIntroVideo", driver.Invoke(() => ScreenManager.ActiveScreen.Name));
+            Assert.InRange(driver.Invoke(() => ((Vector2)typeof(CampaignIntroVideoScreen).GetField("imagePositionYou", Hidden)
+                .GetValue(ScreenManager.ActiveScreen)).X), 128 + 50 * 2, 128 + 50 * 4);
+        }
+
+        [Fact]
         public void LostLevelReturnsToLevelSelectWithNothingOpened()
         {
             driver.Invoke(() => Globals.player1.MaxCampaignLevelOil = 0);

@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using LOA;
 using Microsoft.Xna.Framework;
+using ElementalEntrapment.Components;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Screen_Manager;
 using Xunit;
@@ -158,6 +163,71 @@ namespace FunInTheGulf.Tests
                 Assert.True(driver.WaitFor(() => driver.Invoke(() => Active() == "MainMenu"), 15000));
             }
             finally { CloseRotary(); }
+        }
+
+        [Fact]
+        public void ACreditsLineWrappedOneCharacterBeforeItsEndTakesTwoRows()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                Screen credits = driver.Invoke(() => ScreenManager.GetScreenByName("Credits"));
+                int row = driver.Invoke(() =>
+                {
+                    ScreenManager.JumpToScreenByName("Credits");
+                    SpriteFont font = Field<SpriteFont>(credits, "spriteFont");
+                    string line = "x";
+                    while (font.MeasureString(line).X < 800) line += "x";
+                    File.WriteAllText(file, line + "y");
+                    credits.GetType().GetField("files", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(credits, new[] { file });
+                    return (int)(font.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZ").Y * 1.5);
+                });
+                Assert.True(See(() => Active() == "MainMenu" && Field<int>(credits, "totalCreditsHeight") == 2 * row));
+            }
+            finally { File.Delete(file); CloseRotary(); }
+        }
+
+        [Fact]
+        public void ACustomGameRadioButtonTellsOfAKeyLetGoAndIsDeselected()
+        {
+            OpenRotary();
+            Pick(2);
+            Assert.True(See(() => Active() == "CustomGameScreen"));
+            RadioButton button = driver.Invoke(() => Field<RadioButtonGroup>(ScreenManager.ActiveScreen, "sizeGroup").SelectedButton);
+            List<Keys> up = new List<Keys>();
+            try
+            {
+                driver.Invoke(() => { button.Selected = true; button.OnKeyUp = (sender, key, shift) => up.Add(key); });
+                driver.Key("a");
+                Assert.Equal(new[] { Keys.A }, driver.Invoke(() => up.ToArray()));
+                Assert.False(driver.Invoke(() => { button.Selected = false; return button.Selected; }));
+            }
+            finally
+            {
+                driver.Invoke(() => button.OnKeyUp = null);
+                CloseRotary();
+            }
+        }
+
+        [Fact]
+        public void TheSessionsBoxHoldsFiveNamesAndAfterAClearPicksAmongTheNewOnes()
+        {
+            driver.Invoke(() =>
+            {
+                BoxList box = new BoxList(driver.Game, Vector2.Zero);
+                BoxListItem[] items = Field<BoxListItem[]>(box, "listItems");
+                for (int i = 0; i < 6; i++)
+                    box.AddItem("host" + i);
+                Assert.Equal(5, box.ItemCount);
+                items[3].state = BoxListItem.ItemState.Selected;
+                box.Update();
+                box.ClearBox();
+                box.AddItem("again0");
+                box.AddItem("again1");
+                items[1].state = BoxListItem.ItemState.Selected;
+                box.Update();
+                Assert.Equal("again1", box.Name(box.selectedItem));
+            });
         }
 
         #region Helpers
