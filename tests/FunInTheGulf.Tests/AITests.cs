@@ -162,6 +162,20 @@ namespace FunInTheGulf.Tests
             Assert.Empty(driver.Invoke(() => WinningMoves(board, after, 'W')));
         }
 
+        // SimpleRules.cs:95 listed the centre moves before the losing ones were taken out: Easy took White's
+        // last loose piece, B (3,1) to (3,3), and so joined White's pieces for it.
+        [Fact]
+        public void EasyDoesNotTakeTheCentrePieceWhoseLossJoinsThePlayersPieces()
+        {
+            Board board = NewBoard(Globals.AIDifficulty.Easy, Globals.GridType.EightByEight, true, false,
+                "B......B", "........", "........", ".B.W....", "........", "........", "......W.", "......WW");
+            driver.Invoke(() => Field<Statistics>(board, "statistics").NumberBlackTurns = 10); // past the opening's rule
+            Go(board, 'B');
+
+            char[,] after = AssertAnswer(board, Cells(board), 'B');
+            Assert.Null(driver.Invoke(() => board.CheckForVictory(after)));
+        }
+
         // The tree of the search before the undo holds no child for the position after it; and there
         // random play-outs reach a side that cannot move, which the search must get through. Impossible
         // (MCTS_Solver) would otherwise search again from the root before the undo and play its move there:

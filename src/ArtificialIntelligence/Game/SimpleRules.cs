@@ -92,10 +92,6 @@ namespace ArtificialIntelligence
         {
             string move = ""; //for debugging purposes
 
-            List<SimpleRulesNode> CenterSquare = FindMovesToCenter2x2(PossibleMoves);
-            List<SimpleRulesNode> JoiningMoves = FindConnectingMoves(PossibleMoves, label);
-            List<SimpleRulesNode> BlockingMoves = FindBlockingMoves(PossibleMoves, label);
-
             SimpleRulesNode moveToMake = null;
 
 
@@ -119,6 +115,10 @@ namespace ArtificialIntelligence
 
             /********** RULE #3: Don't make a move that results in my own loss **********/
             PossibleMoves = RemoveLosingMoves(PossibleMoves, label);
+
+            List<SimpleRulesNode> CenterSquare = FindMovesToCenter2x2(PossibleMoves);
+            List<SimpleRulesNode> JoiningMoves = FindConnectingMoves(PossibleMoves, label);
+            List<SimpleRulesNode> BlockingMoves = FindBlockingMoves(PossibleMoves, label);
 
 
             /********** RULE #4: Block opponent from winning - EliminateThreats **********/
