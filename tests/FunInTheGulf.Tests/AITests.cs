@@ -144,6 +144,25 @@ namespace FunInTheGulf.Tests
             });
         }
 
+        // ZobristKeys.cs:95 left the taken piece in the key, which then no longer matched the position.
+        [Fact]
+        public void ZobristKeyAfterACaptureIsTheKeyOfThePositionAfterIt()
+        {
+            driver.Invoke(() =>
+            {
+                Globals.GridSize = 8;
+                ZobristKey.Initialize();
+                foreach (char side in "WB")
+                {
+                    string empty = "........";
+                    char[,] before = Cells(side + "." + Other(side) + ".....", empty, empty, empty, empty, empty, empty, empty);
+                    char[,] after = Cells(".." + side + ".....", empty, empty, empty, empty, empty, empty, empty);
+                    long key = ZobristKey.MakeMove(ZobristKey.GenerateKey(before, side), new Move(new Point(0, 0), new Point(2, 0)), side, true);
+                    Assert.Equal(ZobristKey.GenerateKey(after, Other(side)), key);
+                }
+            });
+        }
+
         // SimpleRules.cs:565 compared pixels with squares: every move "blocked" the threat, so Easy played
         // its first move, B (0,0) to (1,1), and White won with (3,2) to (1,0).
         [Fact]

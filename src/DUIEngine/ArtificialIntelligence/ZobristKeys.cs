@@ -80,7 +80,7 @@ namespace ArtificialIntelligence
         }
 
         //Makes the given changes to the key
-        public static long MakeMove(long key, LOA.Move move,char WhoMoved)
+        public static long MakeMove(long key, LOA.Move move,char WhoMoved, Boolean isCapture)
         {
             //if it is whites turn and they are making a move
             if (WhoMoved == 'W')
@@ -94,6 +94,10 @@ namespace ArtificialIntelligence
 
                 //change the value of the place moved to by swapping it with blank space
                 key ^= PieceValueWithColorAndLocation[(int)Colors.White, move.endingPosition.Y, move.endingPosition.X];
+
+                //take the captured black piece off the place moved to
+                if (isCapture)
+                    key ^= PieceValueWithColorAndLocation[(int)Colors.Black, move.endingPosition.Y, move.endingPosition.X];
             }
             //if it is blacks turn and they are making a move
             else
@@ -107,6 +111,10 @@ namespace ArtificialIntelligence
 
                 //change the value of the place moved to by swapping it with blank space
                 key ^= PieceValueWithColorAndLocation[(int)Colors.Black, move.endingPosition.Y, move.endingPosition.X];
+
+                //take the captured white piece off the place moved to
+                if (isCapture)
+                    key ^= PieceValueWithColorAndLocation[(int)Colors.White, move.endingPosition.Y, move.endingPosition.X];
             }
 
             return key;
