@@ -226,6 +226,19 @@ namespace FunInTheGulf.Tests
             AssertAnswer(board, Cells(board), 'B');
         }
 
+        // Black's one move, (0,2) to (1,2), lets White join up with (1,3) to (2,2): the search proves the
+        // position lost. MCTS_Solver.cs:170 negated Int32.MinValue past Int32.MaxValue, and :185 looked for the
+        // proof in children made afresh, so the proof never came up to the root.
+        [Fact]
+        public void ImpossibleProvesAPositionInWhichEachMoveLetsThePlayerWin()
+        {
+            Board board = NewBoard(Globals.AIDifficulty.Impossible, Globals.GridType.FourByFour, true, false,
+                "B.B.", "WW.W", "....", "....");
+            Go(board, 'B');
+            AssertAnswer(board, Cells(board), 'B');
+            Assert.Equal(Int32.MaxValue, driver.Invoke(() => MCTS_Tree.Root.score));
+        }
+
         // Leaving the game screen stops the board's AI: the move of the search it was running is dropped.
         [Fact]
         public void LeavingTheGameDropsTheRunningSearch()

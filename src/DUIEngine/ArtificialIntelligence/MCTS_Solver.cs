@@ -147,7 +147,7 @@ namespace ArtificialIntelligence
 
             if (playerToMoveLoses(node))
             {
-                return Int32.MinValue;
+                return -Int32.MaxValue;
             }
 
             MCTSNode selectedNode = select(node);
@@ -156,7 +156,7 @@ namespace ArtificialIntelligence
             node.visitCount += 1;
             double v = Int32.MinValue;
 
-            if (selectedNode.score != Int32.MinValue && selectedNode.score != Int32.MaxValue)
+            if (selectedNode.score != -Int32.MaxValue && selectedNode.score != Int32.MaxValue)
             {
                 if (selectedNode.visitCount == 0)
                 {
@@ -177,14 +177,14 @@ namespace ArtificialIntelligence
 
             if (v == Int32.MaxValue)
             {
-                node.score = Int32.MinValue;
+                node.score = -Int32.MaxValue;
                 return v;
             }
-            if (v == Int32.MinValue)
+            if (v == -Int32.MaxValue)
             {
                 foreach (var child in GetChildrenNodes(node))
                 {
-                    if (child.score != v)
+                    if (!node.children.Exists(c => c.move.startingPosition == child.move.startingPosition && c.move.endingPosition == child.move.endingPosition && c.score == v))
                     {
                         v = -1;
                         node.ComputeAverage(v);
