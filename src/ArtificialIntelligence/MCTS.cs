@@ -150,10 +150,12 @@ namespace ArtificialIntelligence
             }
             addToTree(currentNode.parent, currentNode);
             int win = playOut(currentNode);
+            currentNode.ComputeAverage(-win);
             currentNode = previousNode;
             while (IsInTree(currentNode, MCTS_Tree.Root))
             {
                 currentNode.ComputeAverage(win);
+                win = -win;
                 currentNode = currentNode.parent;
                 if (currentNode == null)
                     return;
@@ -251,6 +253,7 @@ namespace ArtificialIntelligence
         private int playOut(MCTSNode node)
         {
             node.visitCount++;
+            char whoToMove = node.whoToMove;
 
             bool temp = false;
             Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref temp);
@@ -265,7 +268,7 @@ namespace ArtificialIntelligence
             }
 
 
-            if (Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref temp) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref temp) >= 1000000)
                 return 1;
             else
                 return -1;

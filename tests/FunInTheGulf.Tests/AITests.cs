@@ -226,6 +226,34 @@ namespace FunInTheGulf.Tests
             AssertAnswer(board, Cells(board), 'B');
         }
 
+        // Black plays (1,3) to (1,2), after which White's only move, (2,0) to (1,1), joins its pieces. MCTS.cs:156
+        // gave the same result to every node above a play-out, and playOut (in both searches) gave it for the side
+        // to move at its end.
+        [Fact]
+        public void TreeSearchesCreditAPlayOutToEachSideAsItWentForIt()
+        {
+            Board board = NewBoard(Globals.AIDifficulty.Hard, Globals.GridType.FourByFour, true, false,
+                "WB..", "...B", "W.W.", ".B..");
+            driver.Invoke(() =>
+            {
+                MCTS mcts = new MCTS(board);
+                MCTS_Solver solver = new MCTS_Solver(board);
+                mcts.UpdateAIGameBoard(board);
+                solver.UpdateAIGameBoard(board);
+                MCTS_Tree.CreateNewTree(board.GetGameBoardAsCharArray(), 'B');
+                MCTSNode root = MCTS_Tree.Root, black = Child(root, "1312");
+                Func<object, string, MCTSNode, object> run = (engine, name, node) =>
+                    engine.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, new object[] { node });
+                Assert.Equal(1, run(mcts, "playOut", black)); // for White, to move there
+                Assert.Equal(1, run(solver, "playOut", black));
+
+                Child(black, "2011");
+                run(mcts, "MCTSBody", root);
+                Assert.True(black.score < 0, "Black's move");
+                Assert.True(root.score > 0, "White's side of the root");
+            });
+        }
+
         // Black's one move, (0,2) to (1,2), lets White join up with (1,3) to (2,2): the search proves the
         // position lost. MCTS_Solver.cs:170 negated Int32.MinValue past Int32.MaxValue, and :185 looked for the
         // proof in children made afresh, so the proof never came up to the root.
@@ -375,6 +403,18 @@ namespace FunInTheGulf.Tests
             after[to.Y, to.X] = after[from.Y, from.X];
             after[from.Y, from.X] = ' ';
             return after;
+        }
+
+        /// <summary>A searched child of the node after the move, as the tree keeps it.</summary>
+        static MCTSNode Child(MCTSNode parent, string move)
+        {
+            int[] d = move.Select(c => c - '0').ToArray();
+            char[,] cells = After(parent.piecePlacement, new Point(d[1], d[0]), new Point(d[3], d[2]));
+            MCTSNode child = new MCTSNode(cells, new Move(new Point(d[1], d[0]), new Point(d[3], d[2])), Other(parent.whoToMove),
+                new LookupTable(cells), parent, parent.depth + 1);
+            parent.AddChild(child);
+            parent.visitCount = child.visitCount = 5;
+            return child;
         }
 
         char[,] Cells(Board board) { return driver.Invoke(() => board.GetGameBoardAsCharArray()); }

@@ -300,6 +300,7 @@ namespace ArtificialIntelligence
         private int playOut(MCTSNode node)
         {
             bool isGameOver = false;
+            char whoToMove = node.whoToMove;
 
             Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver);
 
@@ -318,7 +319,7 @@ namespace ArtificialIntelligence
                 Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver);
             }
 
-            if (Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref isGameOver) >= 1000000)
                 return 1;
 
             return -1;
