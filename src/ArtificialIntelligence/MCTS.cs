@@ -8,7 +8,7 @@ namespace ArtificialIntelligence
 {
     public class MCTS
     {
-        private Random generator = new Random(DateTime.Today.Millisecond);
+        private Random generator = new Random(DateTime.Now.Millisecond);
         private Move BestMove;
         private Board GameBoard;
         private MCTSNode nodeWeLeftOffWith;
@@ -96,8 +96,10 @@ namespace ArtificialIntelligence
                     }
                     if (found)
                     {
-                        nodeWeLeftOffWith.AddChild(childNode);
-                        nodeWeLeftOffWith = childNode;
+                        MCTSNode searched = nodeWeLeftOffWith.children.Find(c => c.move.startingPosition == childNode.move.startingPosition && c.move.endingPosition == childNode.move.endingPosition);
+                        if (searched == null)
+                            nodeWeLeftOffWith.AddChild(childNode);
+                        nodeWeLeftOffWith = searched ?? childNode;
                         break;
                     }
                 }
@@ -228,7 +230,7 @@ namespace ArtificialIntelligence
                 transitionalSum += child.TransitionalScore;
             }
 
-            Random g = new Random((int)DateTime.Now.Ticks);
+            Random g = generator;
             transitionalSum *= g.NextDouble();
 
             foreach (MCTSNode child in children)

@@ -8,7 +8,7 @@ namespace ArtificialIntelligence
 {
     public class SimpleRules
     {
-        System.Random generator = new System.Random(System.DateTime.Today.Millisecond);
+        System.Random generator = new System.Random(System.DateTime.Now.Millisecond);
 
         private Move BestMove;
         private Board GameBoard;
@@ -265,7 +265,7 @@ namespace ArtificialIntelligence
 
                 foreach (SimpleRulesNode myMove in moves)
                 {
-                    double currentScore = Evaluation.ScoreThisBoard(myMove.piecePlacement, myMove.label, myMove.move);
+                    double currentScore = Evaluation.ScoreThisBoard(myMove.piecePlacement, label, myMove.move);
                     if (currentScore > bestScore)
                     {
                         bestMove = myMove;

@@ -14,7 +14,7 @@ namespace ArtificialIntelligence
 
         //this is the last node that we explored in the tree.
         private MCTSNode nodeWeLeftOffWith;
-        private Random generator = new Random(DateTime.Today.Millisecond);
+        private Random generator = new Random(DateTime.Now.Millisecond);
 
         #endregion
         #region Public Methods
