@@ -93,19 +93,25 @@ namespace LOA.ArtificialIntelligence
                 }
             }
 
-            if (thisSearch != search)
-                return;
-            bestMove = move;
-            moveIsReady = true;
-            thinking = false;
+            lock (this)
+            {
+                if (thisSearch != search)
+                    return;
+                bestMove = move;
+                moveIsReady = true;
+                thinking = false;
+            }
         }
 
         // A search still running is left to finish and its move is dropped
         public void Stop()
         {
-            search++;
-            moveIsReady = false;
-            thinking = false;
+            lock (this)
+            {
+                search++;
+                moveIsReady = false;
+                thinking = false;
+            }
         }
 
         public void SetBestMove(Vector2 from, Vector2 to)
