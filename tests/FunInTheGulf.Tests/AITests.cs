@@ -405,7 +405,7 @@ namespace FunInTheGulf.Tests
             return after;
         }
 
-        /// <summary>A searched child of the node after the move, as the tree keeps it.</summary>
+        /// <summary>The node's child after the move, put in the tree; both are visited as often as the search's cutoff.</summary>
         static MCTSNode Child(MCTSNode parent, string move)
         {
             int[] d = move.Select(c => c - '0').ToArray();
