@@ -87,8 +87,8 @@ namespace SoldeRel
 
         public void Update(GameTime time)
         {
-            float elapsedTime = (time.ElapsedGameTime.Milliseconds / 1000.0f);
-            spawnTimer += (time.ElapsedGameTime.Milliseconds / 1000.0f);
+            float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
 
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
@@ -128,7 +128,7 @@ namespace SoldeRel
             vel.Y = randomGen.Next((int)minVelocity.Y, (int)maxVelocity.Y);
 
 
-            float lifetime = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan);
+            float lifetime = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan + 1);
 
             Vector2 accel = acceleration;
 

@@ -72,8 +72,8 @@ namespace SoldeRel
 
         public void Update(GameTime time)
         {
-            float elapsedTime = (time.ElapsedGameTime.Milliseconds) / 1000f;
-            spawnTimer += (time.ElapsedGameTime.Milliseconds) / 1000f;
+            float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
             {
