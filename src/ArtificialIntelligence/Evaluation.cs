@@ -7,7 +7,7 @@ namespace ArtificialIntelligence
     {
         public static Board GameBoard;
 
-        private const double Won = 1000000;
+        public const double Won = 1000000;
         private const double WinningScore = 1000;
 
         // Higher is better for label; above 800 means label has won

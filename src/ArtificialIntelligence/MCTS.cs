@@ -230,8 +230,7 @@ namespace ArtificialIntelligence
                 transitionalSum += child.TransitionalScore;
             }
 
-            Random g = generator;
-            transitionalSum *= g.NextDouble();
+            transitionalSum *= generator.NextDouble();
 
             foreach (MCTSNode child in children)
             {
@@ -270,7 +269,7 @@ namespace ArtificialIntelligence
             }
 
 
-            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref temp) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref temp) >= Evaluation.Won)
                 return 1;
             else
                 return -1;
@@ -279,7 +278,7 @@ namespace ArtificialIntelligence
         private bool playerToMoveWins(MCTSNode node)
         {
             bool temp = false;
-            if (Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref temp) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref temp) >= Evaluation.Won)
                 return true;
             return false;
         }
@@ -287,7 +286,7 @@ namespace ArtificialIntelligence
         private bool playerToMoveLoses(MCTSNode node)
         {
             bool temp = false;
-            if (Evaluation.QuadsScore(node.piecePlacement, GetOpponentLabel(node.whoToMove), ref temp) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, GetOpponentLabel(node.whoToMove), ref temp) >= Evaluation.Won)
                 return true;
             return false;
         }
@@ -295,8 +294,6 @@ namespace ArtificialIntelligence
 
         private List<MCTSNode> GetChildrenNodes(MCTSNode n)
         {
-            TimeSpan now = DateTime.Now.TimeOfDay;
-
             List<MCTSNode> nl = new List<MCTSNode>(30);
 
             for (int i = 0; i < Globals.GridSize; i++)

@@ -319,7 +319,7 @@ namespace ArtificialIntelligence
                 Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver);
             }
 
-            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref isGameOver) >= 1000000)
+            if (Evaluation.QuadsScore(node.piecePlacement, whoToMove, ref isGameOver) >= Evaluation.Won)
                 return 1;
 
             return -1;
@@ -329,14 +329,14 @@ namespace ArtificialIntelligence
         {
             bool isGameOver = false;
 
-            return Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver) >= 1000000;
+            return Evaluation.QuadsScore(node.piecePlacement, node.whoToMove, ref isGameOver) >= Evaluation.Won;
         }
 
         private bool playerToMoveLoses(MCTSNode node)
         {
             bool isGameOver = false;
 
-            return Evaluation.QuadsScore(node.piecePlacement, GetOpponentLabel(node.whoToMove), ref isGameOver) >= 1000000;
+            return Evaluation.QuadsScore(node.piecePlacement, GetOpponentLabel(node.whoToMove), ref isGameOver) >= Evaluation.Won;
         }
 
         /// <summary>
@@ -344,7 +344,6 @@ namespace ArtificialIntelligence
         /// </summary>
         private List<MCTSNode> GetChildrenNodes(MCTSNode n)
         {
-            var time = DateTime.Now.TimeOfDay;
             List<MCTSNode> childrenList = new List<MCTSNode>(30);
 
 
@@ -364,7 +363,7 @@ namespace ArtificialIntelligence
                             pp[i, j] = ' ';
 
                             // record new choice into array
-                            pp[(int)move.Me.Y / LOA.Globals.TileSize, (int)move.Me.X / LOA.Globals.TileSize] = n.whoToMove;
+                            pp[move.Me.Y / LOA.Globals.TileSize, move.Me.X / LOA.Globals.TileSize] = n.whoToMove;
 
                             // alternate nextPlayer
                             char wtm;
@@ -375,7 +374,7 @@ namespace ArtificialIntelligence
 
                             LOA.Move m = new LOA.Move();
                             m.startingPosition = new Microsoft.Xna.Framework.Point(j, i);
-                            m.endingPosition = new Microsoft.Xna.Framework.Point((int)move.Me.X / LOA.Globals.TileSize, (int)move.Me.Y / LOA.Globals.TileSize);
+                            m.endingPosition = new Microsoft.Xna.Framework.Point(move.Me.X / LOA.Globals.TileSize, move.Me.Y / LOA.Globals.TileSize);
 
                             LookupTable l = new LookupTable(ref n.lookupTable);
                             l.MakeChangesForMove(m, GameBoard.MoveIsCapture(m, n.piecePlacement));

@@ -188,8 +188,7 @@ namespace ArtificialIntelligence
             /********** RULE #9: make a move in or near the center **********/
             if (moveToMake == null)
             {
-                List<SimpleRulesNode> CentralishMoves = new List<SimpleRulesNode>();
-                CentralishMoves = FindMovesToCenter4x4(PossibleMoves);
+                List<SimpleRulesNode> CentralishMoves = FindMovesToCenter4x4(PossibleMoves);
 
                 if (CentralishMoves.Count > 0)
                 {
@@ -475,12 +474,12 @@ namespace ArtificialIntelligence
             Evaluation.GameBoard = GameBoard;
             SimpleRulesNode oppRootNode = new SimpleRulesNode(GameBoard.GetGameBoardAsCharArray(), enemyLabel, new LOA.Move());
 
-            foreach (SimpleRulesNode myMove in FindConnectingMoves(GetChildrenNodes(oppRootNode), enemyLabel))
+            foreach (SimpleRulesNode opponentMove in FindConnectingMoves(GetChildrenNodes(oppRootNode), enemyLabel))
             {
                 /* used for a number of comparisons down the line */
                 char[,] tempLabelArray = GameBoard.GetGameBoardAsCharArray();
-                tempLabelArray[myMove.move.startingPosition.Y, myMove.move.startingPosition.X] = ' ';
-                tempLabelArray[myMove.move.endingPosition.Y, myMove.move.endingPosition.X] = enemyLabel;
+                tempLabelArray[opponentMove.move.startingPosition.Y, opponentMove.move.startingPosition.X] = ' ';
+                tempLabelArray[opponentMove.move.endingPosition.Y, opponentMove.move.endingPosition.X] = enemyLabel;
 
                 /* Get the quads score before we move */                
                 double beforeScore = Evaluation.PureQuadsScore(GameBoard.GetGameBoardAsCharArray(), enemyLabel);
@@ -494,7 +493,7 @@ namespace ArtificialIntelligence
                     /* if this possible move does block the opponent move, add it to the list of blocking moves */
                     foreach (SimpleRulesNode possibleMove in PossibleMoves)
                     {
-                        if (DoesBlockMove(possibleMove, myMove))
+                        if (DoesBlockMove(possibleMove, opponentMove))
                             BlockingMoves.Add(possibleMove);
                     }
                 }

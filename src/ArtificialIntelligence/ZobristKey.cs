@@ -24,7 +24,7 @@ namespace ArtificialIntelligence
         public static void Initialize()
         {
             PieceValueWithColorAndLocation = new Int64[COLORS, LOA.Globals.GridSize, LOA.Globals.GridSize];
-            WhoseTurn = new Int64[2];
+            WhoseTurn = new Int64[COLORS];
 
             Random rnd = new Random(DateTime.Now.Millisecond);
 
@@ -32,12 +32,12 @@ namespace ArtificialIntelligence
             //initialize all the Zobrist Keys for the random integers
             for (int i = 0; i < COLORS; i++)
             {
-                WhoseTurn[i] = (long)NextInt64(rnd);
+                WhoseTurn[i] = NextInt64(rnd);
                 for (int j = 0; j < LOA.Globals.GridSize; j++)
                 {
                     for (int k = 0; k < LOA.Globals.GridSize; k++)
                     {
-                        PieceValueWithColorAndLocation[i,j,k] = (long)NextInt64(rnd);
+                        PieceValueWithColorAndLocation[i,j,k] = NextInt64(rnd);
                     }
                 }
             }
@@ -86,11 +86,11 @@ namespace ArtificialIntelligence
             if (WhoMoved == 'W')
             {
                 //Change the white and black whoseTurn State
-                key ^= (long)WhoseTurn[(int)Colors.White];
-                key ^= (long)WhoseTurn[(int)Colors.Black];
+                key ^= WhoseTurn[(int)Colors.White];
+                key ^= WhoseTurn[(int)Colors.Black];
 
                 //change the value of that start piece by swapping it with blank space
-                key ^= PieceValueWithColorAndLocation[(int)Colors.White,(int)move.startingPosition.Y,(int)move.startingPosition.X];
+                key ^= PieceValueWithColorAndLocation[(int)Colors.White,move.startingPosition.Y, move.startingPosition.X];
 
                 //change the value of the place moved to by swapping it with blank space
                 key ^= PieceValueWithColorAndLocation[(int)Colors.White, move.endingPosition.Y, move.endingPosition.X];
@@ -103,8 +103,8 @@ namespace ArtificialIntelligence
             else
             {
                 //Change the white and black whoseTurn State
-                key ^= (long)WhoseTurn[(int)Colors.Black];
-                key ^= (long)WhoseTurn[(int)Colors.White];
+                key ^= WhoseTurn[(int)Colors.Black];
+                key ^= WhoseTurn[(int)Colors.White];
 
                 //change the value of that start piece by swapping it with blank space
                 key ^= PieceValueWithColorAndLocation[(int)Colors.Black, move.startingPosition.Y, move.startingPosition.X];
