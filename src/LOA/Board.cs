@@ -274,7 +274,7 @@ namespace LOA
             if (Globals.networkSession == null)
                 return;
 
-            LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
+            LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
             if (Globals.CurrentPlayer.Color == Globals.myColor)
             {
                 UpdateTwoPlayerLocalGame(newMouseState, gameTime);

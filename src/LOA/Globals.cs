@@ -30,7 +30,7 @@ namespace LOA
         public const int ScreenHeight = 720;
         public const int BoardPixels = 600;
         public static int GridSize = 8;
-        public static int TileSize = BoardPixels / 8;
+        public static int TileSize = BoardPixels / GridSize;
 
         // Game state
         public static GameState gameState = GameState.CompanyIntro;

@@ -21,15 +21,15 @@ namespace LOA
         Game game;
 
         //Dictionary of AnimatedTextures Stored
-        Dictionary<String, AnimatedTexture> pieceSprites2;
+        Dictionary<String, AnimatedTexture> pieceSprites;
         
         //private variables
         Tile holdingTile;
         Color tint;
         Globals.FactionType faction;
 
-        private Tile bb;
-        private bool bc;
+        private Tile oldHoldingTile;
+        private bool isMoving;
 
         //movement variables
         public Vector2 direction = new Vector2(0, 0);
@@ -52,7 +52,7 @@ namespace LOA
 
             this.game = game;
 
-            pieceSprites2 = new Dictionary<string, AnimatedTexture>();
+            pieceSprites = new Dictionary<string, AnimatedTexture>();
         }
 
         public void Initialize()
@@ -61,11 +61,11 @@ namespace LOA
         public void LoadContent()
         {   
             //Load all sprites from the Globals
-            pieceSprites2.Add("Conservation", Globals.pieceConservationSprite);
-            pieceSprites2.Add("Nature", Globals.pieceNatureSprite);
-            pieceSprites2.Add("Oil", Globals.pieceOilSprite);
-            pieceSprites2.Add("Rogue", Globals.pieceRogueSprite);
-            pieceSprites2.Add("Selected", Globals.pieceSelectedSprite);
+            pieceSprites.Add("Conservation", Globals.pieceConservationSprite);
+            pieceSprites.Add("Nature", Globals.pieceNatureSprite);
+            pieceSprites.Add("Oil", Globals.pieceOilSprite);
+            pieceSprites.Add("Rogue", Globals.pieceRogueSprite);
+            pieceSprites.Add("Selected", Globals.pieceSelectedSprite);
 
         }
 
@@ -126,7 +126,7 @@ namespace LOA
             #region Selected Piece
 
             if (PieceIsSelected)
-                pieceSprites2["Selected"].UpdateFrame((float)gameTime.ElapsedGameTime.TotalSeconds);
+                pieceSprites["Selected"].UpdateFrame((float)gameTime.ElapsedGameTime.TotalSeconds);
 
             #endregion
         }
@@ -138,7 +138,7 @@ namespace LOA
             else
                 Globals.pieceDictionary[faction][Globals.CurrentPlayer.PieceIndex].DrawFrame(spriteBatch, holdingTile.Position);
             if (PieceIsSelected)
-                pieceSprites2["Selected"].DrawFrame(spriteBatch, holdingTile.Position);
+                pieceSprites["Selected"].DrawFrame(spriteBatch, holdingTile.Position);
 
             if (bubble != null)
                 bubble.Draw(spriteBatch);
@@ -170,8 +170,8 @@ namespace LOA
 
         public Tile OldHoldingTile
         {
-            get { return bb; }
-            set { bb = value; }
+            get { return oldHoldingTile; }
+            set { oldHoldingTile = value; }
         }
 
 
@@ -191,8 +191,7 @@ namespace LOA
         {
             get
             {
-                Rectangle r = new Rectangle((int)holdingTile.Position.X, (int)holdingTile.Position.Y, Globals.TileSize, Globals.TileSize);
-                return r;
+                return new Rectangle((int)holdingTile.Position.X, (int)holdingTile.Position.Y, Globals.TileSize, Globals.TileSize);
             }
         }
 
@@ -203,8 +202,8 @@ namespace LOA
         }
         public bool IsMoving
         {
-            get { return bc; }
-            set { bc = value; }
+            get { return isMoving; }
+            set { isMoving = value; }
         }
 
         #endregion

@@ -133,7 +133,7 @@ namespace LOA
                             }
                         }
                         breadCrumbs[i, j] = '1';
-                        int largestCollection = AnotherPieceIsAdjacent(piecePlacement, ref breadCrumbs, i, j, 'W');
+                        int groupSize = CountConnectedPieces(piecePlacement, ref breadCrumbs, i, j, 'W');
                         for (int y = 0; y < Globals.GridSize; y++)
                         {
                             for (int x = 0; x < Globals.GridSize; x++)
@@ -142,7 +142,7 @@ namespace LOA
                                     checkField[y, x] = '1';
                             }
                         }
-                        localLargestWhiteCollectionSize = Math.Max(localLargestWhiteCollectionSize, largestCollection);
+                        localLargestWhiteCollectionSize = Math.Max(localLargestWhiteCollectionSize, groupSize);
                         WhitePieceGroupCount++;
                     }
 
@@ -156,7 +156,7 @@ namespace LOA
                             }
                         }
                         breadCrumbs[i, j] = '1';
-                        int largestCollection = AnotherPieceIsAdjacent(piecePlacement, ref breadCrumbs, i, j, 'B');
+                        int groupSize = CountConnectedPieces(piecePlacement, ref breadCrumbs, i, j, 'B');
                         for (int y = 0; y < Globals.GridSize; y++)
                         {
                             for (int x = 0; x < Globals.GridSize; x++)
@@ -165,7 +165,7 @@ namespace LOA
                                     checkField[y, x] = '1';
                             }
                         }
-                        localLargestBlackCollectionSize = Math.Max(localLargestBlackCollectionSize, largestCollection);
+                        localLargestBlackCollectionSize = Math.Max(localLargestBlackCollectionSize, groupSize);
                         BlackPieceGroupCount++;
                     }
                 }
@@ -174,48 +174,48 @@ namespace LOA
             LargestBlackCollection = localLargestBlackCollectionSize;
         }
 
-        private int AnotherPieceIsAdjacent(char[,] piecePlacement, ref char[,] breadcrumbs, int i, int j, char label)
+        private int CountConnectedPieces(char[,] piecePlacement, ref char[,] breadcrumbs, int i, int j, char label)
         {
             int count = 1;
             if (i > 0 && breadcrumbs[i - 1, j] == '0' && piecePlacement[i - 1, j] == label)
             {
                 breadcrumbs[i - 1, j] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i - 1, j, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i - 1, j, label);
             }
             if (i > 0 && j > 0 && breadcrumbs[i - 1, j - 1] == '0' && piecePlacement[i - 1, j - 1] == label)
             {
                 breadcrumbs[i - 1, j - 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i - 1, j - 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i - 1, j - 1, label);
             }
             if (i > 0 && j < Globals.GridSize - 1 && breadcrumbs[i - 1, j + 1] == '0' && piecePlacement[i - 1, j + 1] == label)
             {
                 breadcrumbs[i - 1, j + 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i - 1, j + 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i - 1, j + 1, label);
             }
             if (j > 0 && breadcrumbs[i, j - 1] == '0' && piecePlacement[i, j - 1] == label)
             {
                 breadcrumbs[i, j - 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i, j - 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i, j - 1, label);
             }
             if (j < Globals.GridSize - 1 && breadcrumbs[i, j + 1] == '0' && piecePlacement[i, j + 1] == label)
             {
                 breadcrumbs[i, j + 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i, j + 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i, j + 1, label);
             }
             if (i < Globals.GridSize - 1 && breadcrumbs[i + 1, j] == '0' && piecePlacement[i + 1, j] == label)
             {
                 breadcrumbs[i + 1, j] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i + 1, j, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i + 1, j, label);
             }
             if (i < Globals.GridSize - 1 && j > 0 && breadcrumbs[i + 1, j - 1] == '0' && piecePlacement[i + 1, j - 1] == label)
             {
                 breadcrumbs[i + 1, j - 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i + 1, j - 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i + 1, j - 1, label);
             }
             if (i < Globals.GridSize - 1 && j < Globals.GridSize - 1 && breadcrumbs[i + 1, j + 1] == '0' && piecePlacement[i + 1, j + 1] == label)
             {
                 breadcrumbs[i + 1, j + 1] = '1';
-                count += AnotherPieceIsAdjacent(piecePlacement, ref breadcrumbs, i + 1, j + 1, label);
+                count += CountConnectedPieces(piecePlacement, ref breadcrumbs, i + 1, j + 1, label);
             }
 
             return count;
@@ -264,7 +264,7 @@ namespace LOA
             Viewport temp = game.GraphicsDevice.Viewport;
             spriteBatch.End();
             spriteBatch.Begin();
-            game.GraphicsDevice.Viewport = new Viewport(0, 0, 1280, 720);
+            game.GraphicsDevice.Viewport = new Viewport(0, 0, Globals.ScreenWidth, Globals.ScreenHeight);
 
             Vector2 startPos = new Vector2(750, 173);
             spriteBatch.Draw(boxOther, startPos, Color.White);

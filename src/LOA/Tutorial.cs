@@ -537,9 +537,9 @@ namespace LOA
                 }
             }
 
-            foreach (Piece player in GamePieces)
+            foreach (Piece piece in GamePieces)
             {
-                player.Update(gameTime, generator.NextDouble());
+                piece.Update(gameTime, generator.NextDouble());
             }
         }
 

@@ -243,7 +243,7 @@ namespace Screen_Manager
         {
             if (Globals.networkSession != null)
             {
-                LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
+                LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                 foreach (NetworkGamer other in Globals.networkSession.RemoteGamers)
                 {
                     gamer.EnableSendVoice(other, false);
@@ -356,7 +356,7 @@ namespace Screen_Manager
                     System.Random r = new Random();
                     network_faction = r.Next(1, 3);
                     // host player
-                    LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
+                    LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                     // send to all players to respective factions
                     Globals.packetWriter.Write((int)1);
                     Globals.packetWriter.Write(network_faction);
@@ -444,7 +444,7 @@ namespace Screen_Manager
         {
             if (Globals.networkSession != null)
             {
-                LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
+                LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                 // the host sends the faction once it sees the second gamer, which is after the client does
                 if (Globals.networkSession.AllGamers.Count == 2 && gamer.IsDataAvailable)
                 {
@@ -464,7 +464,7 @@ namespace Screen_Manager
         {
             if (Globals.networkSession != null)
             {
-                LocalNetworkGamer gamer = (LocalNetworkGamer)Globals.networkSession.LocalGamers[0];
+                LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                 if (Globals.networkSession.AllGamers.Count == 2)
                 {
                     GetFactions();
