@@ -57,8 +57,8 @@ namespace LOA
             Content.RootDirectory = "Content";
 
             Components.Add(new GamerServicesComponent(this));
-            this.graphics.PreferredBackBufferHeight = 720;
-            this.graphics.PreferredBackBufferWidth = 1280;
+            this.graphics.PreferredBackBufferHeight = Globals.ScreenHeight;
+            this.graphics.PreferredBackBufferWidth = Globals.ScreenWidth;
             // Turning off the mouse since we need to support to controller
             this.IsMouseVisible = false;
         }
@@ -199,8 +199,8 @@ namespace LOA
 
             // Use this code to go full screen.
             graphics.IsFullScreen = true;
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = Globals.ScreenWidth;
+            graphics.PreferredBackBufferHeight = Globals.ScreenHeight;
             graphics.ApplyChanges();
 
             base.Initialize();
@@ -294,10 +294,10 @@ namespace LOA
                 Mouse.SetPosition((int)(Mouse.GetState().X + UserAction.GetLeftThumbstick(Globals.player1.Index).X * 12),
                     (int)(Mouse.GetState().Y - UserAction.GetLeftThumbstick(Globals.player1.Index).Y * 12));
 
-                if (Mouse.GetState().X > 1280) Mouse.SetPosition(1280, Mouse.GetState().Y);
+                if (Mouse.GetState().X > Globals.ScreenWidth) Mouse.SetPosition(Globals.ScreenWidth, Mouse.GetState().Y);
                 else if (Mouse.GetState().X < 0) Mouse.SetPosition(0, Mouse.GetState().Y);
 
-                if (Mouse.GetState().Y > 720) Mouse.SetPosition(Mouse.GetState().X, 720);
+                if (Mouse.GetState().Y > Globals.ScreenHeight) Mouse.SetPosition(Mouse.GetState().X, Globals.ScreenHeight);
                 else if (Mouse.GetState().Y < 0) Mouse.SetPosition(Mouse.GetState().X, 0);
 
 
@@ -637,7 +637,7 @@ namespace LOA
                 GraphicsDevice.Clear(Color.CornflowerBlue);
 
                 // Draw Background ... Cleared before it does so it can take up whole screen
-                GraphicsDevice.Viewport = new Viewport(0, 0, 1280, 720);
+                GraphicsDevice.Viewport = new Viewport(0, 0, Globals.ScreenWidth, Globals.ScreenHeight);
 
                 spriteBatch.Begin();
                 spriteBatch.Draw(Globals.gameBackground, Vector2.Zero, Color.White);
@@ -655,7 +655,7 @@ namespace LOA
                 spriteBatch.End();
 
                 // Setup for drawing text on screen
-                GraphicsDevice.Viewport = new Viewport(0, 0, 1280, 720);
+                GraphicsDevice.Viewport = new Viewport(0, 0, Globals.ScreenWidth, Globals.ScreenHeight);
 
                 // Draw Screens BEFORE All Text
                 ScreenManager.Draw(spriteBatch, gameTime);
@@ -708,7 +708,7 @@ namespace LOA
 
 
             // Setup for text on EVERY above state
-            GraphicsDevice.Viewport = new Viewport(0, 0, 1280, 720);
+            GraphicsDevice.Viewport = new Viewport(0, 0, Globals.ScreenWidth, Globals.ScreenHeight);
 
 
             // Show paused messages

@@ -33,7 +33,7 @@ namespace Screen_Manager // note: put your project namespace here
         Texture2D gradientTexture;
         Texture2D catTexture;
         SpriteFont font;
-		ControlState ba;
+		ControlState backState;
 		MouseState oldMouseState;
 		private float mAlphaValue = 1f;
         private float mFadeIncrement = .02f;
@@ -50,7 +50,7 @@ namespace Screen_Manager // note: put your project namespace here
             catTexture = game.Content.Load<Texture2D>("Textures/Loading2");
             font = game.Content.Load<SpriteFont>("Fonts/ComponentFont");
             buttonBack = new Texture2D[4];
-            rectangleBack = new Rectangle(565, 570, (int)150, 66);
+            rectangleBack = new Rectangle(565, 570, 150, 66);
 			List<ControlState> states = new List<ControlState>();
 			states.Add(ControlState.Depressed);
 			states.Add(ControlState.Highlighted);
@@ -130,13 +130,13 @@ namespace Screen_Manager // note: put your project namespace here
 		public override void Draw(SpriteBatch spriteBatch, GameTime gameTime)
 		{
             string message = LOA.Globals.NetworkErrorMessage;
-            Vector2 GDeviceDims = new Vector2(1280, 720);        // note: put your project's screen resolution here
+            Vector2 GDeviceDims = new Vector2(LOA.Globals.ScreenWidth, LOA.Globals.ScreenHeight);        // note: put your project's screen resolution here
             Vector2 catDims = new Vector2(catTexture.Width);
             Vector2 textDims = font.MeasureString(message);
             textDims.X = Math.Max(textDims.X, catDims.X);
             textDims.Y = textDims.Y + (catDims.Y + 16);       // note: 16 pixel padding here
             Vector2 textPos = (GDeviceDims - textDims) / 2;
-            Rectangle back = new Rectangle(50, 50, (int)1180, (int)620);
+            Rectangle back = new Rectangle(50, 50, 1180, 620);
 
             spriteBatch.Begin();
             spriteBatch.Draw(gradientTexture, back, Color.White);
@@ -148,7 +148,7 @@ namespace Screen_Manager // note: put your project namespace here
                 Line1 = message.Substring(0, message.Length / 2);
                 Line1 += "-";
                 Line2 = message.Substring(message.Length / 2);
-                Vector2 GDeviceDims1 = new Vector2(1280, 720);
+                Vector2 GDeviceDims1 = new Vector2(LOA.Globals.ScreenWidth, LOA.Globals.ScreenHeight);
 
                 Vector2 textDims1 = font.MeasureString(Line1);
                 textDims1.X = Math.Max(textDims1.X, catDims.X);
@@ -181,8 +181,8 @@ namespace Screen_Manager // note: put your project namespace here
 
         private ControlState BackState
         {
-            get { return ba; }
-            set { ba = value; }
+            get { return backState; }
+            set { backState = value; }
         }
 
 

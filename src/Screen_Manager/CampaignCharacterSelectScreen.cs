@@ -41,8 +41,8 @@ namespace Screen_Manager
             spriteBatch.Begin();
 
             Viewport g = new Viewport();
-            g.Height = 720;
-            g.Width = 1280;
+            g.Height = Globals.ScreenHeight;
+            g.Width = Globals.ScreenWidth;
 
             _device.Viewport = g;
             _device.Clear(Color.Black);

@@ -71,8 +71,8 @@ namespace Screen_Manager // note: put your project namespace here
         {
             Viewport vp0 = new Viewport
             {
-                Height = 720,
-                Width = 1280
+                Height = LOA.Globals.ScreenHeight,
+                Width = LOA.Globals.ScreenWidth
             };
 
             _device.Viewport = vp0;

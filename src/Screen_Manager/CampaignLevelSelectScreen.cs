@@ -95,8 +95,8 @@ namespace Screen_Manager
         {
             spriteBatch.Begin();
             Viewport viewport = new Viewport();
-            viewport.Height = 720;
-            viewport.Width = 1280;
+            viewport.Height = Globals.ScreenHeight;
+            viewport.Width = Globals.ScreenWidth;
             _device.Viewport = viewport;
             _device.Clear(Color.Black);
             spriteBatch.Draw(Globals.menuBackground, Vector2.Zero, Color.White);

@@ -55,10 +55,10 @@ namespace Screen_Manager // note: put your project namespace here
 
 			Viewport vp0 = new Viewport
 			{
-				X = (1280 - video.Width) / 2,
-				Y = (720 - video.Height) / 2,
-				Height = 720 - ((720 - video.Height) / 2),
-				Width = 1280 - ((1280 - video.Width) / 2)
+				X = (LOA.Globals.ScreenWidth - video.Width) / 2,
+				Y = (LOA.Globals.ScreenHeight - video.Height) / 2,
+				Height = LOA.Globals.ScreenHeight - ((LOA.Globals.ScreenHeight - video.Height) / 2),
+				Width = LOA.Globals.ScreenWidth - ((LOA.Globals.ScreenWidth - video.Width) / 2)
 			};
 
 			_device.Viewport = vp0;

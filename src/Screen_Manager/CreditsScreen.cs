@@ -51,7 +51,7 @@ namespace Screen_Manager
         {
             int c = 0;
             spriteBatch.Begin();
-            _device.Viewport = new Viewport() { Height = 720, Width = 1280 };
+            _device.Viewport = new Viewport() { Height = Globals.ScreenHeight, Width = Globals.ScreenWidth };
             _device.Clear(Color.Black);
             totalCreditsHeight = 0;
             foreach (String CREDITS_PATH in files)
@@ -79,7 +79,7 @@ namespace Screen_Manager
                             if (!spriteFont.Characters.Contains(c2))
                                 curLine = curLine.Replace(c2, ' ');
                         }
-                        spriteBatch.DrawString(spriteFont, curLine, new Vector2((1280 - rightSideBuffer) / 2, whereToBeginCredits + c), Color.White);
+                        spriteBatch.DrawString(spriteFont, curLine, new Vector2((Globals.ScreenWidth - rightSideBuffer) / 2, whereToBeginCredits + c), Color.White);
 
                         if (line.Length == curEndIndex || line.Length == 0)
                         {

@@ -66,8 +66,8 @@ namespace Screen_Manager
             spriteBatch.Begin();
 
             Viewport g2 = new Viewport();
-            g2.Height = 720;
-            g2.Width = 1280;
+            g2.Height = Globals.ScreenHeight;
+            g2.Width = Globals.ScreenWidth;
 
             _device.Viewport = g2;
 

@@ -144,8 +144,8 @@ namespace Screen_Manager
         {
             spriteBatch.Begin();
             Viewport v = new Viewport();
-            v.Height = 720;
-            v.Width = 1280;
+            v.Height = Globals.ScreenHeight;
+            v.Width = Globals.ScreenWidth;
             _device.Viewport = v;
             _device.Clear(Color.Black);
             
@@ -212,7 +212,7 @@ namespace Screen_Manager
 
         private void NotifyUser(SpriteBatch spriteBatch, string message)
         {
-            Vector2 screenSize = new Vector2(1280, 720);
+            Vector2 screenSize = new Vector2(Globals.ScreenWidth, Globals.ScreenHeight);
             Vector2 size = font.MeasureString(message);
 
             Vector2 iconSize = new Vector2(catTexture.Height);
@@ -272,7 +272,7 @@ namespace Screen_Manager
             try { 
                 asyncResult = NetworkSession.BeginFind(
                     NetworkSessionType.SystemLink,
-                    1,
+                    Globals.MaxLocalGamers,
                     null, 
                     new AsyncCallback(this.FindSessionsOperationCompleted),
                     null);
@@ -358,7 +358,7 @@ namespace Screen_Manager
                     // host player
                     LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                     // send to all players to respective factions
-                    Globals.packetWriter.Write((int)1);
+                    Globals.packetWriter.Write((int)Globals.MessageType.faction);
                     Globals.packetWriter.Write(network_faction);
                     gamer.SendData(Globals.packetWriter, SendDataOptions.ReliableInOrder);
 
@@ -446,7 +446,7 @@ namespace Screen_Manager
             {
                 LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
                 // the host sends the faction once it sees the second gamer, which is after the client does
-                if (Globals.networkSession.AllGamers.Count == 2 && gamer.IsDataAvailable)
+                if (Globals.networkSession.AllGamers.Count == Globals.MaxGamers && gamer.IsDataAvailable)
                 {
                     GetFactions();
 
@@ -465,7 +465,7 @@ namespace Screen_Manager
             if (Globals.networkSession != null)
             {
                 LocalNetworkGamer gamer = Globals.networkSession.LocalGamers[0];
-                if (Globals.networkSession.AllGamers.Count == 2)
+                if (Globals.networkSession.AllGamers.Count == Globals.MaxGamers)
                 {
                     GetFactions();
 
