@@ -21,7 +21,7 @@ namespace LOA
 
         private static SpriteFont font;
 
-        public static int? exitConfirmationResult = null;
+        public static int? achievementBoxResult = null;
 
         public static Dictionary<string, Achievement> GetAchievements()
         {
@@ -72,14 +72,14 @@ namespace LOA
             try { Guide.BeginShowMessageBox(Globals.player1.Index,
                                             "Hooray for yous!",
                                             AchievementNameToDraw,
-                                            choices, 0, MessageBoxIcon.Warning, new AsyncCallback(ConfirmExit), null); }
+                                            choices, 0, MessageBoxIcon.Warning, new AsyncCallback(AchievementBoxClosed), null); }
                 catch (Exception ex) { Console.WriteLine(ex.Message); }  
 
         }
 
-        public static void ConfirmExit(IAsyncResult result)
+        public static void AchievementBoxClosed(IAsyncResult result)
         {
-            exitConfirmationResult = Guide.EndShowMessageBox(result);
+            achievementBoxResult = Guide.EndShowMessageBox(result);
         }
         
         public static void Draw(SpriteBatch spriteBatch, GameTime gameTime)

@@ -46,7 +46,7 @@ namespace LOA
         {
             framecount = frameCount;
             myTexture = content.Load<Texture2D>(asset);
-            TimePerFrame = (float)1 / framesPerSec;
+            TimePerFrame = 1 / framesPerSec;
             Frame = 0;
             TotalElapsed = 0;
             Paused = false;

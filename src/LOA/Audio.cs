@@ -51,7 +51,7 @@ namespace LOA
                justTutorialed = false;
                Random r = new Random();
                int i = r.Next();
-               currentSong = content.Load<Song>(Globals.Music[i % 13]);
+               currentSong = content.Load<Song>(Globals.Music[i % Globals.Music.Length]);
                MediaPlayer.Volume = .5f;
                MediaPlayer.Play(currentSong);
             }
@@ -60,7 +60,7 @@ namespace LOA
                MediaPlayer.Stop();
                Random r = new Random();
                int i = r.Next();
-               currentSong = content.Load<Song>(Globals.Music[i % 13]);
+               currentSong = content.Load<Song>(Globals.Music[i % Globals.Music.Length]);
                MediaPlayer.Volume = .5f;
                MediaPlayer.Play(currentSong);
             }
@@ -79,10 +79,9 @@ namespace LOA
             int i;
 
             // Can't play the same one twice in a row
-            for(i = r.Next(); justFunned == i % 19; i = r.Next());
-            SoundEffect s = content.Load<SoundEffect>(Globals.Fun[i % 19]);
-            s.Play(soundVolume, 0.0f, 0.0f);
-            justFunned = i % 19;
+            for(i = r.Next(); justFunned == i % Globals.Fun.Length; i = r.Next());
+            content.Load<SoundEffect>(Globals.Fun[i % Globals.Fun.Length]).Play(soundVolume, 0.0f, 0.0f);
+            justFunned = i % Globals.Fun.Length;
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace LOA
             if (Globals.SoundEffectsEnabled)
             {
                 MediaPlayer.IsRepeating = false;
-                SoundEffect engineLoop = content.Load<SoundEffect>(@name);
-                engineLoop.Play(soundVolume, 0.0f, 0.0f);
+                content.Load<SoundEffect>(name).Play(soundVolume, 0.0f, 0.0f);
             }
             
         }
@@ -135,7 +133,7 @@ namespace LOA
             {
                 MediaPlayer.IsRepeating = false;
                 MediaPlayer.Stop();
-                currentSong = content.Load<Song>(@name);
+                currentSong = content.Load<Song>(name);
                 MediaPlayer.Volume = 1.2f;
                 MediaPlayer.Play(currentSong);
                 if (Globals.tutorialState != Globals.TutorialState.Zero)

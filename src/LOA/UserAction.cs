@@ -610,7 +610,7 @@ namespace LOA
 
         public static Vector2 GetMousePosition()
         {
-            return new Vector2((float)Mouse.GetState().X, (float)Mouse.GetState().Y);
+            return new Vector2(Mouse.GetState().X, Mouse.GetState().Y);
         }
 
         #endregion

@@ -129,7 +129,7 @@ namespace FunInTheGulf.Tests
                 Assert.True(driver.WaitFor(() => driver.Invoke(() => asked.Count) > 0, 3000), "no achievement box");
                 Updates(2);
                 Assert.Equal(new[] { "Hooray for yous!|You did a cool thing: Lurker! |Ok" }, driver.Invoke(() => asked.ToArray()));
-                Assert.Equal(0, driver.Invoke(() => Achievements.exitConfirmationResult));
+                Assert.Equal(0, driver.Invoke(() => Achievements.achievementBoxResult));
             }
             finally
             {
@@ -139,7 +139,7 @@ namespace FunInTheGulf.Tests
                     Guide.AnswerMessageBox = null;
                     lurker.count = countBefore;
                     lurker.hasAchievement = hadIt;
-                    Achievements.exitConfirmationResult = null;
+                    Achievements.achievementBoxResult = null;
                 });
             }
         }
