@@ -47,14 +47,14 @@ namespace Screen_Manager
             _device.Viewport = g;
             _device.Clear(Color.Black);
 
-            Vector2 mp = new Vector2(300.0f, 100.0f);
-            int vt = 50;
+            Vector2 pos = MenuItemPosition;
+            int offset = MenuItemSpacing;
             foreach (MenuItem m in MenuItems)
             {
                 if (m.Name == MenuItems[CurrentMenuItem].Name)
-                    spriteBatch.DrawString(spriteFont, m.Name, mp, Color.Yellow);
+                    spriteBatch.DrawString(spriteFont, m.Name, pos, Color.Yellow);
                 else
-                    spriteBatch.DrawString(spriteFont, m.Name, mp, Color.White);
+                    spriteBatch.DrawString(spriteFont, m.Name, pos, Color.White);
 
                 if (Globals.player1.DidReadData)
                 {
@@ -73,26 +73,26 @@ namespace Screen_Manager
                     switch (fac)
                     {
                         case Globals.FactionType.Conservation:
-                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelConservation.ToString(), new Vector2(mp.X + spriteFont.MeasureString(m.Name).X + 20.0f, mp.Y), Color.White);
+                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelConservation.ToString(), new Vector2(pos.X + spriteFont.MeasureString(m.Name).X + 20.0f, pos.Y), Color.White);
                             break;
                         case Globals.FactionType.Nature:
-                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelNature.ToString(), new Vector2(mp.X + spriteFont.MeasureString(m.Name).X + 20.0f, mp.Y), Color.White);
+                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelNature.ToString(), new Vector2(pos.X + spriteFont.MeasureString(m.Name).X + 20.0f, pos.Y), Color.White);
                             break;
                         case Globals.FactionType.Oil:
-                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelOil.ToString(), new Vector2(mp.X + spriteFont.MeasureString(m.Name).X + 20.0f, mp.Y), Color.White);
+                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelOil.ToString(), new Vector2(pos.X + spriteFont.MeasureString(m.Name).X + 20.0f, pos.Y), Color.White);
                             break;
                         case Globals.FactionType.Rogue:
-                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelRogue.ToString(), new Vector2(mp.X + spriteFont.MeasureString(m.Name).X + 20.0f, mp.Y), Color.White);
+                            spriteBatch.DrawString(spriteFont, Globals.player1.MaxCampaignLevelRogue.ToString(), new Vector2(pos.X + spriteFont.MeasureString(m.Name).X + 20.0f, pos.Y), Color.White);
                             break;
                     }
 
                     //Draw if its the faction in progress
                     if (Globals.player1.Faction.ToString() == m.Name)
                     {
-                        spriteBatch.DrawString(spriteFont, "Resume!!", new Vector2(mp.X + spriteFont.MeasureString(m.Name).X + 120.0f, mp.Y), Color.White);
+                        spriteBatch.DrawString(spriteFont, "Resume!!", new Vector2(pos.X + spriteFont.MeasureString(m.Name).X + 120.0f, pos.Y), Color.White);
                     }
                 }
-                mp.Y += vt;
+                pos.Y += offset;
             }
             spriteBatch.End();
         }
@@ -149,7 +149,7 @@ namespace Screen_Manager
         }
         void MessageReceived(System.IAsyncResult result)
         {
-            int? chosenOption = Guide.EndShowMessageBox(result);
+            Guide.EndShowMessageBox(result);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Screen_Manager // note: put your project namespace here
 
 		int step = 50;
 		double rotation = 0;
-		bool spiderman = false;
+		bool tiltToggle = false;
 		bool finished = false;
 
 		Vector2 namePositionYou = new Vector2(128, 100);
@@ -81,32 +81,32 @@ namespace Screen_Manager // note: put your project namespace here
             spriteBatch.Begin();
             spriteBatch.Draw(LOA.Globals.menuBackground, Vector2.Zero, Color.White);
 
-			string conservationName = "";
-			string rogueName = "";
+			string yourName = "";
+			string opponentName = "";
 			
 			switch (LOA.Globals.player2.Faction)
 			{
 				case LOA.Globals.FactionType.Conservation:
-					conservationName = LOA.Globals.ConservationCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
-					rogueName = LOA.Globals.OilCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					yourName = LOA.Globals.ConservationCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					opponentName = LOA.Globals.OilCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
 					break;
 				case LOA.Globals.FactionType.Oil:
-					rogueName = LOA.Globals.ConservationCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
-					conservationName = LOA.Globals.OilCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					opponentName = LOA.Globals.ConservationCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					yourName = LOA.Globals.OilCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
 					break;
 				case LOA.Globals.FactionType.Nature:
-					conservationName = LOA.Globals.NatureCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
-					rogueName = LOA.Globals.RogueCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					yourName = LOA.Globals.NatureCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					opponentName = LOA.Globals.RogueCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
 					break;
 				case LOA.Globals.FactionType.Rogue:
-					rogueName = LOA.Globals.NatureCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
-					conservationName = LOA.Globals.RogueCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					opponentName = LOA.Globals.NatureCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
+					yourName = LOA.Globals.RogueCampaignLevels[LOA.Globals.player1.CurrentCampaignLevel];
 					break;
 			}
 
-			spriteBatch.DrawString(smallerFont, "You: " + conservationName, namePositionYou, Color.Orange);
+			spriteBatch.DrawString(smallerFont, "You: " + yourName, namePositionYou, Color.Orange);
 			spriteBatch.Draw(characterTextureYou, imagePositionYou, null, Color.White, (float)rotation, Vector2.Zero, 1.0f, SpriteEffects.None, 0f);
-			spriteBatch.DrawString(smallerFont, "Opponent: " + rogueName, namePositionOpponent, Color.Yellow);
+			spriteBatch.DrawString(smallerFont, "Opponent: " + opponentName, namePositionOpponent, Color.Yellow);
 			spriteBatch.Draw(characterTextureOpponent, imagePositionOpponent, null, Color.White, (float)-rotation, Vector2.Zero, 1.0f, SpriteEffects.None, 0f);
 
 			spriteBatch.End();
@@ -118,7 +118,7 @@ namespace Screen_Manager // note: put your project namespace here
 			{
 				if (LOA.Globals.gameState != LOA.Globals.GameState.Paused)
 				{
-					if (spiderman)
+					if (tiltToggle)
 					{
 						rotation = Math.PI / 10;
 					}
@@ -127,7 +127,7 @@ namespace Screen_Manager // note: put your project namespace here
 						rotation = -Math.PI / 10;
 					}
 
-					spiderman = !spiderman;
+					tiltToggle = !tiltToggle;
 
 					imagePositionOpponent.X -= step;
 					imagePositionYou.X += step;

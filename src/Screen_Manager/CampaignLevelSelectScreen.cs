@@ -102,8 +102,8 @@ namespace Screen_Manager
             spriteBatch.Draw(Globals.menuBackground, Vector2.Zero, Color.White);
             int counter = 0;
 
-            Vector2 pos = new Vector2(128, 100);
-            int offset = 50;
+            Vector2 pos = MenuItemPosition;
+            int offset = MenuItemSpacing;
 
             spriteBatch.DrawString(spriteFont, "Level", new Vector2(pos.X, pos.Y - 55), Color.White);
             spriteBatch.DrawString(spriteFont, "High Score", new Vector2(pos.X + 350, pos.Y - 55), Color.White);
@@ -141,38 +141,38 @@ namespace Screen_Manager
 
             Vector2 youImagePos = new Vector2(700, 100);
             Vector2 opponentImagePos = new Vector2(950, 100);
-            string player1Faction = "";
-            string player2Faction = "";
+            string yourName = "";
+            string opponentName = "";
 
             #region Determine Faction Asset strings
             switch (Globals.player1.Faction)
             {
                 case Globals.FactionType.Conservation:
-                    player2Faction = Globals.ConservationCampaignLevels[CurrentMenuItem];
-                    player1Faction = Globals.OilCampaignLevels[CurrentMenuItem];
+                    opponentName = Globals.ConservationCampaignLevels[CurrentMenuItem];
+                    yourName = Globals.OilCampaignLevels[CurrentMenuItem];
                     break;
 
                 case Globals.FactionType.Oil:
-                    player1Faction = Globals.ConservationCampaignLevels[CurrentMenuItem];
-                    player2Faction = Globals.OilCampaignLevels[CurrentMenuItem];
+                    yourName = Globals.ConservationCampaignLevels[CurrentMenuItem];
+                    opponentName = Globals.OilCampaignLevels[CurrentMenuItem];
                     break;
 
                 case Globals.FactionType.Nature:
-                    player2Faction = Globals.NatureCampaignLevels[CurrentMenuItem];
-                    player1Faction = Globals.RogueCampaignLevels[CurrentMenuItem];
+                    opponentName = Globals.NatureCampaignLevels[CurrentMenuItem];
+                    yourName = Globals.RogueCampaignLevels[CurrentMenuItem];
                     break;
 
                 case Globals.FactionType.Rogue:
-                    player1Faction = Globals.NatureCampaignLevels[CurrentMenuItem];
-                    player2Faction = Globals.RogueCampaignLevels[CurrentMenuItem];
+                    yourName = Globals.NatureCampaignLevels[CurrentMenuItem];
+                    opponentName = Globals.RogueCampaignLevels[CurrentMenuItem];
                     break;
 
             }
             #endregion
 
-            spriteBatch.DrawString(smallerFont, "You: " + player1Faction, new Vector2(youImagePos.X, youImagePos.Y - 30), Color.Yellow);
+            spriteBatch.DrawString(smallerFont, "You: " + yourName, new Vector2(youImagePos.X, youImagePos.Y - 30), Color.Yellow);
 
-            spriteBatch.DrawString(smallerFont, "Opponent: " + player2Faction, new Vector2(opponentImagePos.X, opponentImagePos.Y - 30), Color.Yellow);
+            spriteBatch.DrawString(smallerFont, "Opponent: " + opponentName, new Vector2(opponentImagePos.X, opponentImagePos.Y - 30), Color.Yellow);
 
 
             Vector2 textPos = new Vector2(550, 375);

@@ -54,9 +54,9 @@ namespace Screen_Manager
             _device.Viewport = new Viewport() { Height = Globals.ScreenHeight, Width = Globals.ScreenWidth };
             _device.Clear(Color.Black);
             totalCreditsHeight = 0;
-            foreach (String CREDITS_PATH in files)
+            foreach (String creditsFile in files)
             {
-                TextReader reader = new StreamReader(CREDITS_PATH);
+                TextReader reader = new StreamReader(creditsFile);
                 String line = reader.ReadLine();
 
                 //Sloppy word wrap implementation
@@ -67,8 +67,8 @@ namespace Screen_Manager
                     int curEndIndex = 1;
                     while (!finishedLine)
                     {
-                        int rightSideBuffer = 800;
-                        while (line.Length > curEndIndex && spriteFont.MeasureString(line.Substring(curBeginIndex, curEndIndex - curBeginIndex)).X < rightSideBuffer)
+                        int lineWidth = 800;
+                        while (line.Length > curEndIndex && spriteFont.MeasureString(line.Substring(curBeginIndex, curEndIndex - curBeginIndex)).X < lineWidth)
                         {
                             curEndIndex++;
                         }
@@ -79,7 +79,7 @@ namespace Screen_Manager
                             if (!spriteFont.Characters.Contains(c2))
                                 curLine = curLine.Replace(c2, ' ');
                         }
-                        spriteBatch.DrawString(spriteFont, curLine, new Vector2((Globals.ScreenWidth - rightSideBuffer) / 2, whereToBeginCredits + c), Color.White);
+                        spriteBatch.DrawString(spriteFont, curLine, new Vector2((Globals.ScreenWidth - lineWidth) / 2, whereToBeginCredits + c), Color.White);
 
                         if (line.Length == curEndIndex || line.Length == 0)
                         {

@@ -54,7 +54,7 @@ namespace Screen_Manager
 
         Random randNum = new Random();
         int count = 0;
-        string explosionType;
+        string explosionSound;
         private Random IndexRand = new Random();
         #endregion
 
@@ -72,7 +72,7 @@ namespace Screen_Manager
         string funnyMessage;
         float funnyMessageRotation;
         TimeSpan funnyMessageTimer;
-        bool spiderman = false;
+        bool tiltToggle = false;
         public MainMenu(GraphicsDevice device, Game g, bool isTrial)
             : base(device, g, "MainMenu")
         {
@@ -178,11 +178,11 @@ namespace Screen_Manager
                 {
                     if (Globals.gameState != Globals.GameState.Paused)
                     {
-                        if (spiderman)
+                        if (tiltToggle)
                             funnyMessageRotation = MathHelper.ToRadians(-6);
                         else
                             funnyMessageRotation = MathHelper.ToRadians(-4);
-                        spiderman = !spiderman;
+                        tiltToggle = !tiltToggle;
                         funnyMessageTimer = gameTime.TotalGameTime;
                     }
                 }
@@ -415,11 +415,11 @@ namespace Screen_Manager
                                                 Globals.gridType = Globals.GridType.EightByEight;
 
                                                 Random rnd = new Random(gameTime.TotalGameTime.Seconds);
-                                                int seedTimer = rnd.Next(1, 5);
+                                                int num = rnd.Next(1, 5);
 
                                                 Globals.FactionType p1 = Globals.FactionType.Conservation;
                                                 Globals.FactionType p2 = Globals.FactionType.Oil;
-                                                switch (seedTimer)
+                                                switch (num)
                                                 {
                                                     case 1:
                                                         p1 = Globals.FactionType.Conservation;
@@ -438,8 +438,8 @@ namespace Screen_Manager
                                                         p2 = Globals.FactionType.Nature;
                                                         break;
                                                 }
-                                                seedTimer = rnd.Next(0, 2);
-                                                if (seedTimer == 1)
+                                                num = rnd.Next(0, 2);
+                                                if (num == 1)
                                                 {
                                                     Globals.player1.Color = Color.Black;
                                                     Globals.player2.Color = Color.White;
@@ -544,8 +544,8 @@ namespace Screen_Manager
                         explosion.AddExplosion(mousePosition, 15, 50, 1000, gameTime, randNum.Next(5, 9), 3);
 
 
-                        explosionType = "Sounds/Effects/Explosion" + randNum.Next(1, 5);
-                        Audio.PlaySound(explosionType);
+                        explosionSound = "Sounds/Effects/Explosion" + randNum.Next(1, 5);
+                        Audio.PlaySound(explosionSound);
                         count++;
                         LOA.Achievements.IncrementAchievement("Pokeymans Dun Rite");
                     }

@@ -27,7 +27,7 @@ namespace Screen_Manager
         protected double timerOil = .5;
         private string fontName;
         protected MouseState newMouseState;
-        protected MouseState r;
+        protected MouseState previousMouseState;
         protected Vector2 mousePosition;
 
         public MenuWithItems(GraphicsDevice device, Game g, string name)
@@ -65,11 +65,11 @@ namespace Screen_Manager
         {
             spriteBatch.Begin();
 
-            Viewport g2 = new Viewport();
-            g2.Height = Globals.ScreenHeight;
-            g2.Width = Globals.ScreenWidth;
+            Viewport viewport = new Viewport();
+            viewport.Height = Globals.ScreenHeight;
+            viewport.Width = Globals.ScreenWidth;
 
-            _device.Viewport = g2;
+            _device.Viewport = viewport;
 
             foreach (MenuItem m in MenuItems)
             {
@@ -166,20 +166,20 @@ namespace Screen_Manager
             }
 
             base.Update(gameTime);
-            r = newMouseState;
+            previousMouseState = newMouseState;
         }
 
         protected void AddMenuItem(string item, int position)
         {
-            Vector2 me = spriteFont.MeasureString(item);
-            Rectangle r = new Rectangle((int)MenuItemPosition.X, (int)MenuItemPosition.Y + (MenuItemSpacing * position), (int)me.X, (int)me.Y);
+            Vector2 size = spriteFont.MeasureString(item);
+            Rectangle r = new Rectangle((int)MenuItemPosition.X, (int)MenuItemPosition.Y + (MenuItemSpacing * position), (int)size.X, (int)size.Y);
             MenuItems.Add(new MenuItem(item, r, position));
         }
 
         protected void AddMenuItem(string item)
         {
-            Vector2 me = spriteFont.MeasureString(item);
-            Rectangle r = new Rectangle((int)MenuItemPosition.X, (int)MenuItemPosition.Y + (MenuItemSpacing * MenuItems.Count), (int)me.X, (int)me.Y);
+            Vector2 size = spriteFont.MeasureString(item);
+            Rectangle r = new Rectangle((int)MenuItemPosition.X, (int)MenuItemPosition.Y + (MenuItemSpacing * MenuItems.Count), (int)size.X, (int)size.Y);
             MenuItems.Add(new MenuItem(item, r, MenuItems.Count));
         }
     }

@@ -23,7 +23,7 @@ namespace Screen_Manager
         protected Vector2 MenuItemPosition = new Vector2(10,10);
         protected int MenuItemSpacing = 50;
         protected bool IsOverMenuItem = false;
-        private List<bool> OptionPosition;
+        private List<bool> OptionStates;
         protected List<LOA.MenuItem> MenuItems;
         private Texture2D background;
         protected MouseState newMouseState;
@@ -54,11 +54,11 @@ namespace Screen_Manager
         /// </summary>
         public override bool Initialize()
         {
-            OptionPosition = new List<bool>();
-            OptionPosition.Add(LOA.Globals.MusicIsEnabled);
-            OptionPosition.Add(LOA.Globals.SoundEffectsEnabled);
-            OptionPosition.Add(LOA.Globals.FullScreenEnabled);
-            OptionPosition.Add(LOA.Globals.CheatMode);
+            OptionStates = new List<bool>();
+            OptionStates.Add(LOA.Globals.MusicIsEnabled);
+            OptionStates.Add(LOA.Globals.SoundEffectsEnabled);
+            OptionStates.Add(LOA.Globals.FullScreenEnabled);
+            OptionStates.Add(LOA.Globals.CheatMode);
             return base.Initialize();
         }
         /// <summary>
@@ -111,19 +111,19 @@ namespace Screen_Manager
             if ((LOA.UserAction.MenuSelectionMade(LOA.Globals.player1.Index) && IsOverMenuItem) || (LOA.UserAction.LeftMouseJUSTClicked() && IsOverMenuItem))
             {
                 // select the menu item
-                OptionPosition[CurrentMenuItem] = !OptionPosition[CurrentMenuItem];
+                OptionStates[CurrentMenuItem] = !OptionStates[CurrentMenuItem];
                 LOA.Audio.PlaySound("Sounds/Effects/MenuSelection");
                 if (MenuItems[CurrentMenuItem].Name == "Background Music")
                 {
                     LOA.Globals.MusicIsEnabled = !LOA.Globals.MusicIsEnabled;
-                    LOA.Audio.PlayBackgroundMusic = OptionPosition[CurrentMenuItem];
+                    LOA.Audio.PlayBackgroundMusic = OptionStates[CurrentMenuItem];
                     if(!LOA.Audio.PlayBackgroundMusic)LOA.Audio.StopMusic();
                     if (LOA.Audio.PlayBackgroundMusic) LOA.Audio.PlayLoop();
                 }
                 else if(MenuItems[CurrentMenuItem].Name == "Sound Effects")
                 {
                     LOA.Globals.SoundEffectsEnabled = !LOA.Globals.SoundEffectsEnabled;
-                    LOA.Audio.PlaySoundEffects = OptionPosition[CurrentMenuItem];
+                    LOA.Audio.PlaySoundEffects = OptionStates[CurrentMenuItem];
                 }
                 else if (MenuItems[CurrentMenuItem].Name == "Full Screen")
                 {
@@ -177,7 +177,7 @@ namespace Screen_Manager
                     spriteBatch.DrawString(spriteFont, item.Name, new Vector2(item.Me.X, item.Me.Y), Color.White);
             }
             MenuItemPosition = new Vector2(300, 10);
-            foreach (bool isOn in OptionPosition)
+            foreach (bool isOn in OptionStates)
             {
                 if (isOn)
                     spriteBatch.DrawString(spriteFont, "On", MenuItemPosition, Color.White);
