@@ -88,7 +88,7 @@ namespace SoldeRel
         public void Update(GameTime time)
         {
             float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
-            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += elapsedTime;
 
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
@@ -130,11 +130,9 @@ namespace SoldeRel
 
             float lifetime = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan + 1);
 
-            Vector2 accel = acceleration;
-
             Texture2D Sprite = sprites[randomGen.Next(0, spriteNum)];
 
-            p.Initialize(pos, vel, accel, 1f, lifetime, Sprite, game);
+            p.Initialize(pos, vel, acceleration, 1f, lifetime, Sprite, game);
         }
 
         public void Draw(SpriteBatch sp, Vector2 Offset)

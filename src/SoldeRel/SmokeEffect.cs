@@ -85,7 +85,7 @@ namespace SoldeRel
         {
 
             float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
-            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += elapsedTime;
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
             {
@@ -126,9 +126,7 @@ namespace SoldeRel
 
             float life = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan + 1);
 
-            Vector2 acc = acceleration;
-
-            p.Initialize(pos, vel, acc, 1.03f, life, sprite, game);
+            p.Initialize(pos, vel, acceleration, 1.03f, life, sprite, game);
         }
 
         public void Draw(SpriteBatch sp, Vector2 Offset)

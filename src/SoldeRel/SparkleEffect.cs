@@ -73,7 +73,7 @@ namespace SoldeRel
         public void Update(GameTime time)
         {
             float elapsedTime = (float)time.ElapsedGameTime.TotalSeconds;
-            spawnTimer += (float)time.ElapsedGameTime.TotalSeconds;
+            spawnTimer += elapsedTime;
 
             if (spawnTimer >= TIME_BETWEEN_SPAWNS)
             {
@@ -119,11 +119,9 @@ namespace SoldeRel
 
             float ls = randomGen.Next((int)minLifeSpan, (int)maxLifeSpan);
 
-            Vector2 acc = this.acceleration;
-
             Texture2D s = this.sprites.ElementAt(randomGen.Next(0, spriteNum));
 
-            p.Initialize(pos, vel, acc, 1.04f, ls, s, game);
+            p.Initialize(pos, vel, acceleration, 1.04f, ls, s, game);
         }
 
         public void Draw(SpriteBatch sp, Vector2 Offset)
