@@ -237,7 +237,6 @@ namespace ArtificialIntelligence
         {
             double currentScore = Evaluation.ScoreThisBoard(node.piecePlacement, GetOpponentLabel(node.whoToMove), node.move);
             var children = GetChildrenNodes(node);
-            double totalScore = 0;
 
             const int winningScore = 800;
             const double losingMove = 0.0001;
@@ -258,7 +257,6 @@ namespace ArtificialIntelligence
                 else
                 {
                     child.score = TransitionProbabilities.GetWeight(child.move, child.piecePlacement);
-                    totalScore += child.score;
                 }
 
             }

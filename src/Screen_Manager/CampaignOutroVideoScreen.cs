@@ -66,7 +66,7 @@ namespace Screen_Manager // note: put your project namespace here
 
 			if (videoTexture != null)
 			{
-				spriteBatch.Draw(videoTexture, new Vector2(0,0), Color.White);
+				spriteBatch.Draw(videoTexture, Vector2.Zero, Color.White);
 			}
 
 			spriteBatch.End();

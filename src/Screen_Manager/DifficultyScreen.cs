@@ -61,8 +61,6 @@ namespace Screen_Manager
                 {
                     Globals.AIdifficulty = LOA.Globals.AIDifficulty.Easy;
                     Globals.BoardArrangement = LOA.Globals.ArrangementType.Standard;
-                    Random rand = new Random(gameTime.TotalGameTime.Seconds);
-                    int num = rand.Next(1, 5);
 
                     Globals.FactionType first = Globals.FactionType.Conservation, second = Globals.FactionType.Oil;
                    
