@@ -40,11 +40,11 @@ namespace Screen_Manager
         {
             spriteBatch.Begin();
 
-            Viewport g = new Viewport();
-            g.Height = Globals.ScreenHeight;
-            g.Width = Globals.ScreenWidth;
+            Viewport viewport = new Viewport();
+            viewport.Height = Globals.ScreenHeight;
+            viewport.Width = Globals.ScreenWidth;
 
-            _device.Viewport = g;
+            _device.Viewport = viewport;
             _device.Clear(Color.Black);
 
             Vector2 pos = MenuItemPosition;
